@@ -1,0 +1,17 @@
+global using System;
+global using System.Collections.Generic;
+global using System.ComponentModel;
+global using System.Diagnostics;
+global using System.IO;
+global using System.Linq;
+global using System.Net;
+global using System.Threading.Tasks;
+global using Xamarin.Forms;
+global using branoza.Models;
+global using branoza.Services.Admin;
+global using branoza.Services.Cloud;
+global using branoza.Services.Users;
+global using branoza.Models.Users;
+global using branoza.Models.Attributes;
+global using branoza.Models.Groups;
+global using branoza.Models.Computers;
