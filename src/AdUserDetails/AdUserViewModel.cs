@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel;
-using branoza.App;
+using static branoza.App;
 
 namespace AdUserDetails
 {

@@ -1,5 +1,5 @@
 using branoza.Models.Browse;
-using App.DirectoryBrowsing;
+using branoza.DirectoryBrowsing;
 using Configuration;
 using System.Collections.Generic;
 using System.Collections.Specialized;

@@ -285,3 +285,17 @@ namespace ComputerDirectory
     }
 
 }
+
+namespace ComputerDirectory
+{
+    /// <summary>
+    /// Computer filter templates (one {0} each) and alert texts.
+    /// </summary>
+    internal static class Resources
+    {
+        public static string filterTemplate = "(&(objectClass=computer)(cn={0}*))";
+        public static string filterDetailTemplate = "(&(objectClass=computer)(sAMAccountName={0}))";
+        public static string error = "Error";
+        public static string cancel = "Cancel";
+    }
+}

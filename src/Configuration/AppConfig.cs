@@ -295,6 +295,22 @@ namespace Configuration
         }
 
         /// <summary>
+        /// The attribute that holds an entry's GUID, the same name GetText28 gives.
+        /// </summary>
+        public static string GetGuidKey()
+        {
+            return GetText28();
+        }
+
+        /// <summary>
+        /// The directory's generalized-time format, as in whenCreated, e.g. 20261213170305.0Z.
+        /// </summary>
+        public static string GetDateTimeFormatUtc()
+        {
+            return "yyyyMMddHHmmss.0Z";
+        }
+
+        /// <summary>
         /// Runs on its own after the caller has moved on. The caller therefore cannot wait for the
         /// value, and an exception thrown after the first await does not reach the caller's
         /// try/catch. A null result, meaning nothing is stored, leaves the current field unchanged

@@ -1,5 +1,3 @@
-using branoza.Bibles;
-using branoza.Models.Command;
 using branoza.Models.Reports;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
@@ -13,7 +11,7 @@ namespace EMkiNpIcsLgCaKYwkj
     /// Holds a user's submitted reports together with a count label and an empty-list flag for the
     /// view.
     /// </summary>
-    class ReportModel : INotifyPropertyChanged
+    class UserReportPageViewModel : INotifyPropertyChanged
     {
         public event PropertyChangedEventHandler PropertyChanged = (sender, e) => { };
 
@@ -22,7 +20,7 @@ namespace EMkiNpIcsLgCaKYwkj
         string _TotalNumber;
         bool _HasNoRecords;
 
-        public ReportModel()
+        public UserReportPageViewModel()
         {
             // Going through the setter ensures TotalNumber is set from the start, showing a count
             // of zero.

@@ -205,9 +205,9 @@ namespace LdapLogin
                 string windowsPageSize = properties.FirstOrDefault(x => x.Contains("MaxPageSize"));
                 if (windowsPageSize == null) break;
 
-                // Removing ",MaxPageSize=" keeps only the number. For example ",MaxPageSize=1000"
+                // Removing "MaxPageSize=" keeps only the number. For example "MaxPageSize=1000"
                 // becomes "1000". Any other surrounding text remains and makes int.Parse throw.
-                string maxPageSize = windowsPageSize?.Replace(",MaxPageSize=", "");
+                string maxPageSize = windowsPageSize?.Replace("MaxPageSize=", "");
 
                 if (string.IsNullOrEmpty(maxPageSize)) break;
 

@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using branoza.Models.OrganizationalUnit;
 
-namespace k0UUwegIXVPewOWOV5
+namespace branoza.ViewModels
 {
     /// <summary>
     /// Holds the details of a chosen unit and notifies a bound view when a new detail object is

@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using Xamarin.Forms.Xaml;
 
-namespace App.Bindings
+namespace branoza.Bindings
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     class ObservableViewModel

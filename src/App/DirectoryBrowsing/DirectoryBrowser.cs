@@ -7,7 +7,6 @@ using branoza.Models.Browse;
 using Novell.Directory.Ldap;
 using Novell.Directory.Ldap.Controls;
 using Novell.Directory.Ldap.Asn1;
-using App.DirectoryBrowsing;
 using branoza.Models;
 using branoza.Models.Groups;
 using branoza.Models.Computers;
@@ -15,7 +14,7 @@ using branoza.Helpers;
 using Branoza.Services;
 using Configuration;
 
-namespace App.DirectoryBrowsing
+namespace branoza.DirectoryBrowsing
 {
     /// <summary>
     /// Static LDAP queries over the shared branoza.App.Connection. Each method builds a filter,

@@ -1,5 +1,3 @@
-using branoza.Bibles;
-using branoza.Models.Command;
 using branoza.Models.Reports;
 using System;
 using System.Collections.Generic;

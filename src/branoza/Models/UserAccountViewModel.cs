@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using Xamarin.Forms;
 
-namespace branoza.Models
+namespace branoza.ViewModels
 {
     /// <summary>
     /// Holds the account control flags and logon names shown for one user, raising a change event

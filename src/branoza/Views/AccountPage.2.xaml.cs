@@ -1,9 +1,21 @@
 using Xamarin.Forms;
+using Switch = Xamarin.Forms.Switch;
 
 namespace branoza.Views
 {
     public partial class AccountPage : ContentPage
     {
+        private ScrollView mainScrollView;
+        private StackLayout mainStackLayout;
+        private Switch enabledSwitch;
+        private Switch accountDisabledSwitch;
+        private Switch changePasswordSwitch;
+        private Switch passwordNeverExpiresSwitch;
+        private Label statusLabel;
+
+        /// <summary>The rows of account settings, disabled as a whole when not purchased.</summary>
+        private StackLayout UserConfigLayout => mainStackLayout;
+
         private void InitializeComponent2()
         {
             Style separatorStyle = new Style(typeof(BoxView));
@@ -27,7 +39,7 @@ namespace branoza.Views
             imageStyle.Setters.Add(new Setter { Property = VisualElement.HeightRequestProperty, Value = 20d });
 
             Style rowStyle = new Style(typeof(StackLayout));
-            rowStyle.Setters.Add(new Setter { Property = Layout.PaddingProperty, Value = new Thickness(10d, 10d, 10d, 10d) });
+            rowStyle.Setters.Add(new Setter { Property = Xamarin.Forms.Layout.PaddingProperty, Value = new Thickness(10d, 10d, 10d, 10d) });
             rowStyle.Setters.Add(new Setter { Property = StackLayout.OrientationProperty, Value = StackOrientation.Horizontal });
             rowStyle.Setters.Add(new Setter { Property = View.HorizontalOptionsProperty, Value = LayoutOptions.FillAndExpand });
 
@@ -80,7 +92,7 @@ namespace branoza.Views
 
             StackLayout firstLinkRow = new StackLayout { Style = rowStyle };
             TapGestureRecognizer firstLinkTap = new TapGestureRecognizer();
-            firstLinkTap.Tapped += OnPageLoadedAsync;
+            firstLinkTap.Tapped += ResetPasswordAction_Tapped;
             // The tap handler receives this value as the Parameter of its TappedEventArgs. That
             // lets one handler tell rows apart without checking the sender.
             firstLinkTap.CommandParameter = ResourceStrings.TextResources.GetString2(12000);
@@ -158,7 +170,7 @@ namespace branoza.Views
 
             StackLayout secondLinkRow = new StackLayout { Style = rowStyle };
             TapGestureRecognizer secondLinkTap = new TapGestureRecognizer();
-            secondLinkTap.Tapped += OnUnloadedAsync;
+            secondLinkTap.Tapped += AccountExpireAction_Tapped;
             secondLinkTap.CommandParameter = ResourceStrings.TextResources.GetString2(12442);
             secondLinkRow.GestureRecognizers.Add(secondLinkTap);
             secondLinkRow.Children.Add(new Label { Style = labelStyle, Text = ResourceStrings.TextResources.GetString2(10756) });

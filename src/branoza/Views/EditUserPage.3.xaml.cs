@@ -10,9 +10,10 @@ namespace branoza.Views {
         static EditUserPage() {
             StringTable.InitializeStatics();
         }
+        private TableView tableView;
+
         private void InitializeComponent() {
-            global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(EditUserPage));
-            this.tableView = ((global::Xamarin.Forms.TableView)this.FindByName(StringTable.GetString2(4526)));
+            BuildLayout();
         }
         private async void Cancel_Clicked(object sender, EventArgs e) {
             SetModelEmptyIfNull();

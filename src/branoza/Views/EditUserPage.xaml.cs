@@ -117,7 +117,7 @@ namespace branoza.Views
                         userDetail.DistinguishedName = viewModel.DistinguishedName;
                         // Any exception from the directory update lands in the catch below, which
                         // shows its message and keeps the page open so the user can retry.
-                        string dispname = DirectoryService.UpdateUser(userDetail);
+                        if (!DirectoryService.UpdateUser(viewModel)) return;
                         await Application.Current.MainPage.DisplayAlert("Edit User", "Successfully updated user.", "Ok");
                         // The success alert is awaited first so the page is popped only after the
                         // user dismisses it.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using App.Bindings;
+using branoza.Bindings;
 
 namespace branoza.Views
 {

@@ -1,6 +1,4 @@
 using branoza.Models;
-using branoza.Resx;
-using branoza.Services;
 using branoza.ViewModels;
 using branoza.Views.Settings;
 using System;

@@ -59,7 +59,7 @@ namespace branoza.Views
                     Detail = new NavigationPage(new ComputersPage());
                     break;
                 case "groups":
-                    Detail = new NavigationPage(new GroupsPage());
+                    Detail = new NavigationPage(new Groups.GroupsPage());
                     break;
                 // Browsing starts at the directory base taken from the login view model's current
                 // values.

@@ -15,7 +15,6 @@ using System.Linq;
 
 namespace branoza.Views
 {
-	[Xamarin.Forms.Xaml.XamlFilePath("Views\\Settings\\SettingsPage.xaml")]
 	public partial class SettingsPage : ContentPage
 	{
 		public static LdapConnection Connection { get; set; }

@@ -12,6 +12,7 @@ using Newtonsoft.Json;
 using branoza.Helpers;
 using Newtonsoft.Json.Linq;
 using BrowseAdd;
+using Application = Xamarin.Forms.Application;
 
 namespace branoza.Views.Browse
 {

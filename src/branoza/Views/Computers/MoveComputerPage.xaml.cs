@@ -9,7 +9,6 @@ using System.Collections.Generic;
 
 using System.Security.Principal;
 using Branoza.Services;
-using branoza.Resx;
 using ActiveDirectoryClient;
 
 namespace branoza.Views.Computers

@@ -1,7 +1,6 @@
 using System;
 using System.Security.Principal;
 using branoza.Models.Groups;
-using branoza.Resources;
 using Xamarin.Forms;
 
 #pragma warning disable CS0168 // the variable is declared but never used

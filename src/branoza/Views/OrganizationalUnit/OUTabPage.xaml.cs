@@ -3,7 +3,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using branoza;
-using branoza.Common.Utils;
 using branoza.Models.OrganizationalUnit;
 
 namespace branoza.Views.OrganizationalUnit

@@ -30,7 +30,7 @@ namespace branoza.Views.OrganizationalUnit {
             // An empty search box is not queried, so the list stays empty instead of loading every
             // unit.
             if (!String.IsNullOrEmpty(searchOUTextBox.Text)) {
-                OUsViewModel.GetSearchedOUs(searchOUTextBox.Text);
+                OUsViewModel.Search(searchOUTextBox.Text);
             }
         }
 
@@ -48,7 +48,7 @@ namespace branoza.Views.OrganizationalUnit {
         }
 
         void ClearSelectedItem(object sender, EventArgs e) {
-            OUsViewModel.GetSearchedOUs(searchOUTextBox.Text);
+            OUsViewModel.Search(searchOUTextBox.Text);
         }
 
         void searchOUTextBox_TextChanged(object sender, EventArgs e) {

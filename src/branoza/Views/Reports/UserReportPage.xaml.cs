@@ -1,7 +1,7 @@
 using branoza.Models.Reports;
 using EMkiNpIcsLgCaKYwkj;
 using AdReports;
-using App.DirectoryBrowsing;
+using branoza.DirectoryBrowsing;
 using Acr.UserDialogs;
 using System;
 using Xamarin.Forms;
