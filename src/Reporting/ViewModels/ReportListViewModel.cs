@@ -50,45 +50,41 @@ namespace Reporting.ViewModels
 
         public List<ReportListModel> FilterReports(string type)
         {
-            // The catalogue is rebuilt on every call, so each caller gets fresh model instances
-            // and the localized Resource strings are read at call time, following the current
-            // culture. Order within the initializer is the order shown to the user after
-            // filtering.
+            // The catalogue is rebuilt on every call, so each caller gets fresh model instances.
+            // Each SubType is one the report page runs, listed under the tab of its kind. Order
+            // within the initializer is the order shown to the user after filtering.
             var viewTypes = new List<ReportListModel>()
             {
-                new ReportListModel() {Name= Resource.HistoryReport, Type ="RESULT",SubType = "DetailedResultsForTaskCriteriaCommand", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting05 },
-                new ReportListModel() {Name= Resource.WorkweekAccumulatedReport, Type ="RESULT",SubType= "AccumulatedResultsForWorkweekCriteriaCommand", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting05 },
-                new ReportListModel() {Name= Resource.WorkweekAccumulatedByCDGReport, Type ="RESULT",SubType= "AccumulatedResultsByAgencyForWorkweekCriteriaCommand", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting07 },
-
-
-                new ReportListModel() {Name= Resource.AttendanceReportByAgency, Type ="RESULT",SubType="ResultsByAgencyForTaskCriteriaCommand", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting07 },
-                new ReportListModel() {Name= Resource.ExceptionReport, Type ="RESULT",SubType="ExceptionsForTaskCriteriaCommand", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting07 },
-                new ReportListModel() {Name= Resource.ExceptionReportByCDG, Type ="RESULT",SubType="ExceptionsByAgencyForTaskCriteriaCommand", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
-                
-                new ReportListModel() {Name= Resource.AttendanceReport + " ("+ Resource.TimeSpanV + " "+ Resource.Month +")"+" ("+ Resource.Bundling +" " + Resource.Weekday +")", Type ="RESULT",SubType = "ResultsByProviderForBundling", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= Resource.AttendanceReport + " ("+ Resource.TimeSpanV + " "+ Resource.Month +")"+" ("+ Resource.Bundling +" " + Resource.Weekend +")", Type ="RESULT",SubType = "REPORT_COMMAND_08", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= Resource.AttendanceAndTaskReport, Type ="RESULT",SubType="AttendanceForTaskCriteriaCommand", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= "REPORT_NAME_10", Type ="RESULT",SubType = "ProviderSiteSummaryCommand", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= Resource.ReportingAccountabilityProviderReport, Type ="REPORT_TYPE_2",SubType="ReportingAccountabilityProviderReportCommand", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting07 },
-                new ReportListModel() {Name= Resource.ProviderAttendanceAccountabilityReport, Type ="REPORT_TYPE_2",SubType="ProviderAttendanceAccountabilityReportCommand", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= "REPORT_NAME_13", Type ="REPORT_TYPE_2",SubType = "REPORT_COMMAND_13", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= "REPORT_NAME_14", Type ="REPORT_TYPE_3",SubType = "REPORT_COMMAND_14", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting07 },
-                new ReportListModel() {Name= "REPORT_NAME_15", Type ="REPORT_TYPE_3",SubType = "REPORT_COMMAND_15", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= "REPORT_NAME_16", Type ="REPORT_TYPE_3",SubType = "REPORT_COMMAND_16", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= "REPORT_NAME_17", Type ="REPORT_TYPE_4",SubType = "REPORT_COMMAND_17", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting07 },
-                new ReportListModel() {Name= "REPORT_NAME_18", Type ="REPORT_TYPE_4",SubType = "REPORT_COMMAND_18", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= "REPORT_NAME_19", Type ="REPORT_TYPE_4",SubType = "REPORT_COMMAND_19", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= "REPORT_NAME_20", Type ="REPORT_TYPE_4",SubType = "REPORT_COMMAND_20", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= "REPORT_NAME_21", Type ="REPORT_TYPE_4",SubType = "REPORT_COMMAND_21", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= "REPORT_NAME_22", Type ="REPORT_TYPE_4",SubType = "REPORT_COMMAND_22", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= "REPORT_NAME_23", Type ="REPORT_TYPE_4",SubType = "REPORT_COMMAND_23", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= "REPORT_NAME_24", Type ="REPORT_TYPE_4",SubType = "REPORT_COMMAND_24", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= "REPORT_NAME_25", Type ="REPORT_TYPE_4",SubType = "REPORT_COMMAND_25", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Locked users", Type ="userReportList",SubType = "lockedUsers", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting05 },
+                new ReportListModel() {Name= "Passwords that never expire", Type ="userReportList",SubType = "passwordsThatNeverExpire", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting05 },
+                new ReportListModel() {Name= "Not logged on in the past 30 days", Type ="userReportList",SubType = "notLoggedOnInThePast30Days", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting07 },
+                new ReportListModel() {Name= "Not logged on in the past 180 days", Type ="userReportList",SubType = "notLoggedOnInThePast180Days", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting07 },
+                new ReportListModel() {Name= "Never logged on", Type ="userReportList",SubType = "neverLoggedOn", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting07 },
+                new ReportListModel() {Name= "Expired passwords", Type ="userReportList",SubType = "passwordsExpired", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Passwords expiring next week", Type ="userReportList",SubType = "passwordExpiryInNextWeek", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Passwords expiring in the next two weeks", Type ="userReportList",SubType = "passwordExpiryInNextTwoWeeks", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Disabled accounts", Type ="userReportList",SubType = "disabledAccounts", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Inactive users", Type ="userReportList",SubType = "inactiveUsers", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Users who cannot change their password", Type ="userReportList",SubType = "usersWhoCantChangePasswords", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting07 },
+                new ReportListModel() {Name= "Guessed password check", Type ="userReportList",SubType = "guessedPasswordCheck", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "New groups", Type ="groupReportList",SubType = "newGroupsCreated", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Deleted groups", Type ="groupReportList",SubType = "deletedGroups", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting07 },
+                new ReportListModel() {Name= "Modified groups", Type ="groupReportList",SubType = "groupsModified", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Groups with more than N members", Type ="groupReportList",SubType = "groupsWithMoreThanNMembers", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Groups that are not empty", Type ="groupReportList",SubType = "notEmptyGroups", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting07 },
+                new ReportListModel() {Name= "Group exclusions", Type ="groupReportList",SubType = "groupExclusions", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Groups with nested members", Type ="groupReportList",SubType = "groupsWithNestedMembers", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Groups with contacts", Type ="groupReportList",SubType = "groupsWithContacts", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Groups with computers", Type ="groupReportList",SubType = "groupsWithComputers", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Groups with users", Type ="groupReportList",SubType = "groupsWithUsers", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Distribution groups", Type ="groupReportList",SubType = "distributionGroups", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Security groups", Type ="groupReportList",SubType = "securityGroups", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Security groups not auto-tagged", Type ="groupReportList",SubType = "securityGroupsIsmktNonAutotag", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
             };
             // Only entries whose Type equals the argument exactly are returned, compared ordinally
             // and case-sensitively. An unknown or null type yields an empty list, never null. With
-            // "RESULT" the first ten entries come back in catalogue order; "REPORT_TYPE_4" yields
-            // nine.
+            // "userReportList" the first twelve entries come back in catalogue order;
+            // "groupReportList" yields thirteen.
             var returntypes = viewTypes.Where(r => r.Type == type).ToList();
             return returntypes;
         }

@@ -75,22 +75,23 @@ namespace branoza.Views
 
                     // The right-hand set is tested first. Because all four buttons share the
                     // BindOption group, at most one is checked, so the order only matters if that
-                    // grouping changes. If none is checked, BindDigest keeps its default.
+                    // grouping changes. If none is checked, BindDigest keeps its default. The values
+                    // are the sign-in page's radio names, which it reads back when a profile is picked.
                     if (firstRightRadio.IsChecked)
                     {
-                        insertProfile.BindDigest = "RmdodHRwOi8vd3d3LnNpbXBsZWJ1aWxkLmNvbS9kb3RzaWduaWZ5L1ZlcmlmeURuLmh0bWw/RG49Wnlz";
+                        insertProfile.BindDigest = "DigestPlain_R";
                     }
                     else if (secondRightRadio.IsChecked)
                     {
-                        insertProfile.BindDigest = "RmdodHRwOi8vd3d3LnNpbXBsZWJ1aWxkLmNvbS9kb3RzaWduaWZ5L1ZlcmlmeURuLmh0bWw/RG49a3lz";
+                        insertProfile.BindDigest = "DigestSSL_R";
                     }
                     else if (firstLeftRadio.IsChecked)
                     {
-                        insertProfile.BindDigest = "RmdodHRwOi8vd3d3LnNpbXBsZWJ1aWxkLmNvbS9kb3RzaWduaWZ5L1ZlcmlmeURuLmh0bWw/RG49ZXJ5cw==";
+                        insertProfile.BindDigest = "Plain_R";
                     }
                     else if (secondLeftRadio.IsChecked)
                     {
-                        insertProfile.BindDigest = "RmdodHRwOi8vd3d3LnNpbXBsZWJ1aWxkLmNvbS9kb3RzaWduaWZ5L1ZlcmlmeURuLmh0bWw/RG49ZXBoY2xvdWRzeXM=";
+                        insertProfile.BindDigest = "SSL_R";
                     }
 
 

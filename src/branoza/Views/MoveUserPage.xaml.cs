@@ -70,7 +70,7 @@ namespace branoza.Views
                 // A false result changes nothing and shows no message; the page stays open.
                 if (isMoved)
                 {
-                    ViewModel.User.DistinguishedName = newDN + ",OU=" + data.DistinguishedName;
+                    ViewModel.User.DistinguishedName = newDN + "," + data.DistinguishedName;
 
                     ViewModel.LoadMoves(searchBar.Text);
 

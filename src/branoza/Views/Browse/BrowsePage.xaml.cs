@@ -33,9 +33,9 @@ namespace branoza.Views.Browse
             SegmentedControlBrowse.ValueChanged += OnSelectFilterCommand;
             UsersList.ItemAppearing += UsersList_ItemAppearing;
 
-            // With an empty search box every user entry is listed; typed text is sent in place of
-            // this filter.
-            string filter = "(&(objectCategory=person)(objectClass=user))";
+            // With an empty search box every entry under the container is listed; typed text is
+            // sent in place of this empty name filter.
+            string filter = "";
             if (!string.IsNullOrEmpty(ResearchBox.Text))
             {
                 filter = ResearchBox.Text;
@@ -54,7 +54,7 @@ namespace branoza.Views.Browse
             if (viewModel.BrowseData != null && e.Item == (object)viewModel.BrowseData[viewModel.BrowseData.Count - 1] && !viewModel.IsLoading && viewModel.BrowseData.Count < viewModel.TotalCount) 
             {
                 viewModel.SetPageNumber(viewModel.BrowseData.Count + 1);
-                string filter = "(&(objectCategory=person)(objectClass=user))";
+                string filter = "";
                 if (!string.IsNullOrEmpty(ResearchBox.Text))
                 {
                     filter = ResearchBox.Text;
@@ -96,7 +96,7 @@ namespace branoza.Views.Browse
                 viewModel.SearchPlaceHolder = "Search by company";
             }
 
-            string filter = "(&(objectCategory=person)(objectClass=user))";
+            string filter = "";
             if (!string.IsNullOrEmpty(ResearchBox.Text))
             {
                 filter = ResearchBox.Text;
@@ -193,7 +193,7 @@ namespace branoza.Views.Browse
 
         private void PropertyChanged(object sender, EventArgs e)
         {
-            string filter = "(&(objectCategory=person)(objectClass=user))";
+            string filter = "";
             if (!string.IsNullOrEmpty(ResearchBox.Text))
             {
                 filter = ResearchBox.Text;

@@ -69,7 +69,7 @@ namespace branoza.Views.Groups
             {
                 _menuItems = value;
                 // Raised on every assignment, even when the same instance is assigned again.
-                PropertyChanged(this, new PropertyChangedEventArgs("MenuData"));
+                PropertyChanged(this, new PropertyChangedEventArgs("MenuItems"));
             }
         }
 

@@ -46,19 +46,19 @@ namespace branoza.Views.Settings
 
             // The radio button is chosen from the stored bind string; an unknown value leaves the
             // XAML default, the secure digest option.
-            if (pm.BindDigest == "Kerberos")
+            if (pm.BindDigest == "SSL_R")
             {
                 KerbRadioButton.IsChecked = true;
             }
-            else if (pm.BindDigest == "Simple")
+            else if (pm.BindDigest == "Plain_R")
             {
                 SimpleRadioButton.IsChecked = true;
             }
-            else if (pm.BindDigest == "Digest-MD5")
+            else if (pm.BindDigest == "DigestSSL_R")
             {
                 WinRadioButton.IsChecked = true;
             }
-            else if (pm.BindDigest == "CRAM-MD5")
+            else if (pm.BindDigest == "DigestPlain_R")
             {
                 CRAMRadioButton.IsChecked = true;
             }
@@ -120,19 +120,19 @@ namespace branoza.Views.Settings
                 // are read back when the page opens.
                 if (KerbRadioButton.IsChecked == true)
                 {
-                    newProfile.BindDigest = "Kerberos";
+                    newProfile.BindDigest = "SSL_R";
                 }
                 else if (SimpleRadioButton.IsChecked == true)
                 {
-                    newProfile.BindDigest = "Simple";
+                    newProfile.BindDigest = "Plain_R";
                 }
                 else if (WinRadioButton.IsChecked == true)
                 {
-                    newProfile.BindDigest = "Digest-MD5";
+                    newProfile.BindDigest = "DigestSSL_R";
                 }
                 else if (CRAMRadioButton.IsChecked == true)
                 {
-                    newProfile.BindDigest = "CRAM-MD5";
+                    newProfile.BindDigest = "DigestPlain_R";
                 }
 
                 try
