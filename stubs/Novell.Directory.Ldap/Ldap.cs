@@ -217,7 +217,9 @@ namespace Novell.Directory.Ldap
         public LdapSearchConstraints SearchConstraints { get; } = new LdapSearchConstraints();
 
         /// <summary>Can be subscribed; on Linux the served library validates certificates itself and never calls it.</summary>
+#pragma warning disable CS0067
         public event RemoteCertificateValidationCallback UserDefinedServerCertValidationDelegate;
+#pragma warning restore CS0067
 
         T Run<T>(Func<T> call)
         {
