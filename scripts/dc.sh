@@ -29,7 +29,7 @@ if [ ! -f "$DIR/etc/smb.conf" ]; then
     --dns-backend=NONE --adminpass="$PASS" --targetdir="$DIR" \
     --option="interfaces=127.0.0.1" --option="bind interfaces only=yes" \
     --option="pid directory=$DIR/run" --option="ncalrpc dir=$DIR/run/ncalrpc" \
-    --option="winbindd socket directory=$DIR/run/winbindd" --option="ntp signd socket directory=$DIR/run/ntp_signd" >/dev/null
+    --option="winbindd socket directory=$DIR/run/winbindd" --option="ntp signd socket directory=$DIR/run/ntp_signd" >"$DIR/provision.log" 2>&1
   cd "$DIR/tls"
   $SUDO openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj "/CN=branoza test CA" -keyout ca.key -out ca.crt 2>/dev/null
   $SUDO openssl req -newkey rsa:2048 -nodes -subj "/CN=127.0.0.1" -keyout key.pem -out server.csr 2>/dev/null
