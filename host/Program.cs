@@ -74,7 +74,7 @@ namespace Host
             }
             if (e is Layout layout && layout.GestureRecognizers.Count > 0)
                 Taps(layout, string.Join(" ", layout.LogicalChildren.OfType<Label>().Select(LabelText)), depth);
-            foreach (var child in e.LogicalChildren) Walk(child, depth + (e is Layout<View> ? 0 : 0));
+            foreach (var child in e.LogicalChildren) Walk(child, depth);
         }
 
         void Cell(Cell c, Action tap, int depth)
@@ -85,7 +85,6 @@ namespace Host
                 case EntryCell ec: Act("(entry) " + ec.Label + ": " + ec.Text, t => ec.Text = t, depth); break;
                 case TextCell tc: Act("(row) " + tc.Text + (string.IsNullOrEmpty(tc.Detail) ? "" : " - " + tc.Detail), _ => tap(), depth); break;
                 case ViewCell vc:
-                    var start = actions.Count;
                     var text = string.Join(" | ", Descendants(vc.View).OfType<Label>().Where(l => l.IsVisible && !string.IsNullOrWhiteSpace(LabelText(l))).Select(LabelText));
                     Act("(row) " + text, _ => tap(), depth);
                     foreach (var control in Descendants(vc.View).Where(x => x is Button || x is Switch || x is CheckBox || x is Entry))
