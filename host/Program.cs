@@ -10,7 +10,7 @@ using Xamarin.Forms.Internals;
 
 namespace Host
 {
-    class Screen
+    public class Screen
     {
         readonly List<string> lines = new List<string>();
         readonly List<(string Line, Action<string> Act)> actions = new List<(string, Action<string>)>();
@@ -140,7 +140,7 @@ namespace Host
             }
         }
 
-        public void Draw(Application app)
+        public string Draw(Application app)
         {
             lines.Clear();
             actions.Clear();
@@ -173,17 +173,17 @@ namespace Host
                 if (page is ContentPage cp && cp.Content != null) Walk(cp.Content, 0);
                 else foreach (var child in page.LogicalChildren) Walk(child, 0);
             }
-            Console.WriteLine(string.Join("\n", lines));
-            Console.Out.Flush();
+            return string.Join("\n", lines);
         }
 
-        public void Command(Application app, string command)
+        public bool Command(Application app, string command)
         {
             var m = Regex.Match(command.Trim(), "^(?:(\\d+)|\"([^\"]*)\")(?:\\s+(.*))?$");
-            if (!m.Success) { Console.WriteLine("? " + command); return; }
+            if (!m.Success) { Console.WriteLine("? " + command); return false; }
             int index = m.Groups[1].Success ? int.Parse(m.Groups[1].Value) - 1 : actions.FindIndex(a => a.Line.Contains(m.Groups[2].Value));
-            if (index < 0 || index >= actions.Count) { Console.WriteLine("? no such action: " + command); return; }
+            if (index < 0 || index >= actions.Count) { Console.WriteLine("? no such action: " + command); return false; }
             actions[index].Act(m.Groups[3].Success ? m.Groups[3].Value : null);
+            return true;
         }
     }
 
@@ -194,7 +194,7 @@ namespace Host
             Platform.Init();
             var app = Platform.Start(() => new branoza.App());
             var screen = new Screen();
-            screen.Draw(app);
+            Console.WriteLine(screen.Draw(app));
             string command;
             while ((command = Console.ReadLine()) != null)
             {
@@ -215,7 +215,7 @@ namespace Host
                         break;
                 }
                 Platform.Settle(app);
-                screen.Draw(app);
+                Console.WriteLine(screen.Draw(app));
             }
         }
     }

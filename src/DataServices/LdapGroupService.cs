@@ -71,14 +71,13 @@ namespace DataServices
         }
 
         /// <summary>
-        /// Reads a single group by its distinguished name. If no entry can be read, the model is
-        /// returned with its default values.
+        /// Reads a single group by its account name, as every caller passes it. If no entry can be
+        /// read, the model is returned with its default values.
         /// </summary>
         public static GroupDetailModel GetGroupDetail(string distinguishedName)
         {
-            // The DN is escaped because it is placed inside a filter value. Backslashes that
-            // already appear in a DN are escaped again here.
-            distinguishedName = string.Format("(&(objectClass=group)(objectCategory=group)(|(distinguishedName={0})))", EscapeFilterValue(distinguishedName));
+            // The name is escaped because it is placed inside a filter value.
+            distinguishedName = string.Format("(&(objectClass=group)(objectCategory=group)(|(sAMAccountName={0})))", EscapeFilterValue(distinguishedName));
             GroupDetailModel adDetail = new GroupDetailModel();
             List<string> attributes = new List<string>() {
                AppConfig.GetText63(),
@@ -175,7 +174,7 @@ namespace DataServices
         /// </summary>
         public static List<GroupMemberModel> GetGroupMembers(string distinguishedName)
         {
-            distinguishedName = string.Format("(&(objectClass=group)(objectCategory=group)(|(distinguishedName={0})))", EscapeFilterValue(distinguishedName));
+            distinguishedName = string.Format("(&(objectClass=group)(objectCategory=group)(|(sAMAccountName={0})))", EscapeFilterValue(distinguishedName));
             List<GroupMemberModel> groupMembers = new List<GroupMemberModel>();
             List<string> attributes = new List<string>() {
                 AppConfig.GetText62(),
@@ -301,7 +300,7 @@ namespace DataServices
         /// </summary>
         public static List<GroupMemberModel> GetGroupMemberEntries(string distinguishedName)
         {
-            distinguishedName = string.Format("(&(objectClass=group)(objectCategory=group)(|(distinguishedName={0})))", EscapeFilterValue(distinguishedName));
+            distinguishedName = string.Format("(&(objectClass=group)(objectCategory=group)(|(sAMAccountName={0})))", EscapeFilterValue(distinguishedName));
             List<GroupMemberModel> groupMembers = new List<GroupMemberModel>();
             List<string> attributes = new List<string>() {
                 AppConfig.GetText31(),

@@ -18,6 +18,32 @@ namespace branoza.Tests
         {
             Host = Host, Username = Admin, Password = password ?? Password, Simple_IsPlain = !ssl, Simple_IsSSL = ssl,
         };
+
+        /// <summary>Adds a test object through the signed-in connection; attributes as "name=value".</summary>
+        public static string Add(string dn, params string[] attributes)
+        {
+            var set = new LdapAttributeSet();
+            foreach (var a in attributes.Select(a => a.Split('=', 2))) set.Add(new LdapAttribute(a[0], a[1]));
+            App.Connection.Add(new LdapEntry(dn, set));
+            return dn;
+        }
+
+        /// <summary>An attribute's values as the directory holds them now; null when the entry does not exist.</summary>
+        public static string[] Read(string dn, string attribute)
+        {
+            try
+            {
+                var entry = App.Connection.Search(dn, LdapConnection.SCOPE_BASE, "(objectClass=*)", new[] { attribute }, false, new LdapSearchConstraints()).Next();
+                return entry.GetAttribute(attribute)?.StringValueArray ?? new string[0];
+            }
+            catch (LdapException e) when (e.ResultCode == 32) { return null; }
+        }
+
+        public static void Remove(params string[] dns)
+        {
+            foreach (var dn in dns)
+                try { App.Connection.Delete(dn); } catch (LdapException) { }
+        }
     }
 
     [Collection("app")]

@@ -43,6 +43,19 @@ namespace branoza.Tests
             Assert.IsType<MainPage>(app.MainPage);
             return app;
         }
+
+        /// <summary>Types host/'s screen commands one after another, as a user of host/ does; returns the screen then shown.</summary>
+        public static string Do(App app, params string[] commands)
+        {
+            var screen = new Screen();
+            foreach (var command in commands)
+            {
+                var shown = screen.Draw(app);
+                Assert.True(screen.Command(app, command), command + " is not on the screen:\n" + shown);
+                Platform.Settle(app);
+            }
+            return screen.Draw(app);
+        }
     }
 
     [Collection("app")]
