@@ -303,7 +303,7 @@ namespace DirectoryData
         }
 
         /// <summary>
-        /// Adds an organizational unit under OU=ou.OU with RDN OU=ou.CN, and returns true once the
+        /// Adds an organizational unit under ou.OU with RDN OU=ou.CN, and returns true once the
         /// server accepts it. Failures show an alert and return false without rethrowing.
         /// </summary>
         public static bool CreateEntry(DirectoryEntry ou)
@@ -315,9 +315,9 @@ namespace DirectoryData
                 LdapAttributeSet attributeSet = new LdapAttributeSet();
                 attributeSet.Add(new LdapAttribute("objectclass", "organizationalUnit"));
                 attributeSet.Add(new LdapAttribute(AppConfig.GetText62(), ou.Name));
-                // The DN is relative: just the two OU components, with no domain suffix appended.
-                // Values are inserted without DN escaping.
-                LdapEntry newEntry = new LdapEntry("OU=" + ou.CN + ",OU=" + ou.OU, attributeSet);
+                // ou.OU is the full DN of the parent container. Values are inserted without DN
+                // escaping.
+                LdapEntry newEntry = new LdapEntry("OU=" + ou.CN + "," + ou.OU, attributeSet);
                 App.Connection.Add(newEntry);
                 return true;
             }

@@ -154,8 +154,8 @@ namespace branoza.Common
         public string DefaultNamingContext = "(objectClass=*)";
         /// <summary>The query policy under the configuration partition; {0} is the naming context.</summary>
         public string ConfigurationNamingContext = "CN=Default Query Policy,CN=Query-Policies,CN=Directory Service,CN=Windows NT,CN=Services,CN=Configuration,{0}";
-        /// <summary>Organizational units whose name starts with {0}.</summary>
-        public string LdapFilterWithoutCriterions = "(&(objectClass=organizationalUnit)(ou={0}*))";
+        /// <summary>Organizational units whose name starts with {0} (the list's search text) or whose DN is {0} (detail, attributes).</summary>
+        public string LdapFilterWithoutCriterions = "(&(objectClass=organizationalUnit)(|(ou={0}*)(distinguishedName={0})))";
         public string AlertName = "Error";
         public string AlertNameMessage = "Error: ";
         public string AlertOk = "OK";

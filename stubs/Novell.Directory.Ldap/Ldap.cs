@@ -4,6 +4,7 @@
 // Certificates: on Linux the served library checks them with libldap's own validation (the system
 // trust store). UserDefinedServerCertValidationDelegate can be subscribed, but Linux cannot call
 // it. Digest-MD5: the served library refuses it on Linux; that refusal is passed on as LdapException.
+// A null DN goes out as the empty DN, so the server answers it (libldap would abort the process).
 using System.Net;
 using System.Net.Security;
 using System.Text;
@@ -330,16 +331,16 @@ namespace Novell.Directory.Ldap
         }
 
         public void Add(LdapEntry entry) => Run(() => connection.SendRequest(
-            new Protocols.AddRequest(entry.Dn, entry.GetAttributeSet().Values.Select(a => a.ToDirectoryAttribute()).ToArray())));
+            new Protocols.AddRequest(entry.Dn ?? "", entry.GetAttributeSet().Values.Select(a => a.ToDirectoryAttribute()).ToArray())));
 
         public void Modify(string dn, LdapModification mod) => Modify(dn, new[] { mod });
 
         public void Modify(string dn, LdapModification[] mods) => Run(() => connection.SendRequest(
-            new Protocols.ModifyRequest(dn, mods.Select(m => m.Attribute.ToModification(m.Op)).ToArray())));
+            new Protocols.ModifyRequest(dn ?? "", mods.Select(m => m.Attribute.ToModification(m.Op)).ToArray())));
 
-        public void Delete(string dn) => Run(() => connection.SendRequest(new Protocols.DeleteRequest(dn)));
+        public void Delete(string dn) => Run(() => connection.SendRequest(new Protocols.DeleteRequest(dn ?? "")));
 
         public void Rename(string dn, string newRdn, string newParentdn, bool deleteOldRdn) => Run(() => connection.SendRequest(
-            new Protocols.ModifyDNRequest(dn, newParentdn, newRdn) { DeleteOldRdn = deleteOldRdn }));
+            new Protocols.ModifyDNRequest(dn ?? "", newParentdn, newRdn ?? "") { DeleteOldRdn = deleteOldRdn }));
     }
 }
