@@ -216,10 +216,21 @@ namespace Host
             foreach (var page in chain)
             {
                 page.IsPlatformEnabled = true;
+                FinishScrolls(page);
                 page.SendAppearing();
             }
             if (app.MainPage != null) app.MainPage.IsPlatformEnabled = true;
             return changed;
+        }
+
+        static readonly HashSet<ScrollView> scrolling = new HashSet<ScrollView>();
+
+        /// <summary>A scroll view's renderer reports each requested scroll as done; this does it at once.</summary>
+        static void FinishScrolls(Element e)
+        {
+            if (e is ScrollView sv && scrolling.Add(sv))
+                ((IScrollViewController)sv).ScrollToRequested += (_, _) => ((IScrollViewController)sv).SendScrollFinished();
+            foreach (var child in e.LogicalChildren) FinishScrolls(child);
         }
 
         /// <summary>Runs the app until it has settled: handlers done, pages refreshed, or a dialog waits.</summary>

@@ -55,16 +55,16 @@ namespace branoza.Views.Browse
             switch (item.Action)
             {
                 case "User":
-                    await Application.Current.MainPage.Navigation.PushAsync(new CreateUserPage(myModel.OU));
+                    await Navigation.PushAsync(new CreateUserPage(myModel.OU));
                     break;
                 case "Group":
-                    await Application.Current.MainPage.Navigation.PushAsync(new Groups.CreateGroupPage(myModel.OU));
+                    await Navigation.PushAsync(new Groups.CreateGroupPage(myModel.OU));
                     break;
                 case "OU":
-                    await Application.Current.MainPage.Navigation.PushAsync(new OrganizationalUnit.CreateOUPage(myModel.OU));
+                    await Navigation.PushAsync(new OrganizationalUnit.CreateOUPage(myModel.OU));
                     break;
                 case "Computer":
-                    await Application.Current.MainPage.Navigation.PushAsync(new Computers.CreateComputerPage(myModel.OU));
+                    await Navigation.PushAsync(new Computers.CreateComputerPage(myModel.OU));
                     break;
             }
         }

@@ -1,0 +1,31 @@
+using Host;
+using Xunit;
+
+namespace branoza.Tests
+{
+    [Collection("app")]
+    public class UserTests
+    {
+        [Fact]
+        public void CreatingAUserChecksTheFormAndSendsTheEntryNamedFromIt()
+        {
+            var last = "Lee" + Environment.ProcessId;
+            var dn = "CN=Ann." + last + ",CN=Users," + Dc.BaseDn;
+            var app = Phone.SignedIn();
+            Phone.Do(app, "\"Users\"", "\"Add\"");
+            Platform.Answer(0);
+
+            Phone.Do(app, "\"First Name\" Ann", "\"Last Name\" " + last, "\"OU\" CN=Users," + Dc.BaseDn, "\"Password:\" Passw0rd-2026!", "\"Create User\"");
+            Assert.Single(Platform.Dialogs);
+            Platform.Answer(0);
+            Assert.Null(Dc.Read(dn, "cn"));
+            Phone.Do(app, "11 Passw0rd-2026!", "\"Create User\"");
+
+            // Its names go under hidden attribute names, which the directory refuses for this entry;
+            // the page's own outcome alert follows the directory's answer.
+            Assert.Contains("'" + dn + "'", Platform.Dialogs[0].Message);
+            Assert.Equal(2, Platform.Dialogs.Count);
+            Assert.Null(Dc.Read(dn, "cn"));
+        }
+    }
+}
