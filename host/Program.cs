@@ -87,7 +87,7 @@ namespace Host
                 case ViewCell vc:
                     var text = string.Join(" | ", Descendants(vc.View).OfType<Label>().Where(l => l.IsVisible && !string.IsNullOrWhiteSpace(LabelText(l))).Select(LabelText));
                     Act("(row) " + text, _ => tap(), depth);
-                    foreach (var control in Descendants(vc.View).Where(x => x is Button || x is Switch || x is CheckBox || x is Entry))
+                    foreach (var control in Descendants(vc.View).Where(x => x is Button || x is Switch || x is CheckBox || x is Entry || x is RadioButton))
                         Walk(control, depth + 1);
                     break;
             }

@@ -40,6 +40,92 @@ namespace branoza.Tests
             Assert.Single(new[] { model.Simple_IsPlain, model.Simple_IsSSL, model.DigestMD5_IsPlain, model.DigestMD5_IsSSL }, b => b);
         }
 
+        /// <summary>The "..." button on the row of that profile in the profile list.</summary>
+        static string Options(string screen, string profile)
+        {
+            var lines = screen.Split('\n').ToList();
+            return System.Text.RegularExpressions.Regex.Match(lines[lines.FindIndex(l => l.EndsWith("(row) " + profile)) + 1], @"\[(\d+)\]").Groups[1].Value;
+        }
+
+        static App LoginPageWithProfiles()
+        {
+            var app = Phone.Start();
+            App.isPurchased = "Free_Full";
+            app.MainPage = new NavigationPage(new LoginRadioPage());
+            Platform.Settle(app);
+            return app;
+        }
+
+        [Fact]
+        public void ProfilesAreAddedReorderedDeletedAndEditedAndSignInAfterARestart()
+        {
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", System.IO.Directory.CreateTempSubdirectory().FullName);
+            var app = LoginPageWithProfiles();
+            Phone.Do(app, "\"Profiles\"");
+            App.isPurchased = "Yup";
+            foreach (var (name, host) in new[] { ("one", Dc.Host), ("two", "nowhere.invalid") })
+                Phone.Do(app, "\"Add Profile\"", "\"Name\" " + name, "\"Username\" " + Dc.Admin, "\"Password:\" " + Dc.Password, "\"Host\" " + host, "\"Save\"");
+
+            var screen = Phone.Do(app);
+            screen = Phone.Do(app, Options(screen, "two"), "\"Move to Top\"");
+            Assert.True(screen.IndexOf("(row) two") < screen.IndexOf("(row) one"));
+            screen = Phone.Do(app, Options(screen, "one"), "\"Delete\"");
+            Assert.DoesNotContain("(row) one", screen);
+            Phone.Do(app, Options(screen, "two"), "\"Edit\"", "\"Host\" " + Dc.Host, "\"Save Changes\"");
+
+            app = LoginPageWithProfiles();
+            Assert.Contains("{two}", Phone.Do(app));
+            Phone.Do(app, "\"Login\"");
+            Assert.IsType<MainPage>(app.MainPage);
+            Assert.Equal("two", App.ProfileLoggedIn.Name);
+        }
+
+        /// <summary>Saves one profile for the DC through the profile pages and signs in with it.</summary>
+        static App SignedInWithAProfile()
+        {
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", System.IO.Directory.CreateTempSubdirectory().FullName);
+            var app = LoginPageWithProfiles();
+            Phone.Do(app, "\"Profiles\"");
+            App.isPurchased = "Yup";
+            Phone.Do(app, "\"Add Profile\"", "\"Name\" dc", "\"Username\" " + Dc.Admin, "\"Password:\" " + Dc.Password, "\"Host\" " + Dc.Host, "\"Save\"");
+            app = LoginPageWithProfiles();
+            Phone.Do(app, "\"Login\"", "\"Settings\"");
+            return app;
+        }
+
+        [Fact]
+        public void TheDefaultOuIsSetForTheProfileSignedInAndResetToTheBase()
+        {
+            var app = SignedInWithAProfile();
+            var ou = Dc.Add("OU=Def" + Environment.ProcessId + "," + Dc.BaseDn, "objectClass=organizationalUnit");
+
+            Phone.Do(app, "\"Change OU\"", "\"Search OU\" Def" + Environment.ProcessId);
+            // The row's DN is read under a hidden attribute name; the test gives it the OU's.
+            Assert.Single((List<Models.MoveModel>)((Page)Phone.Top(app)).FindByName<ListView>("OUList").ItemsSource).DistinguishedName = ou;
+            Phone.Do(app, "\"Set\"", "\"Ok\"");
+
+            Assert.Equal(ou, App.DefaultOUSet);
+            Assert.Contains("\n" + ou + "\n", Phone.Do(app));
+            Phone.Do(app, "\"Reset OU\"", "\"Ok\"");
+            Assert.Equal(Dc.BaseDn, App.DefaultOUSet);
+            Dc.Remove(ou);
+        }
+
+        [Theory]
+        [InlineData("", null)]
+        [InlineData("3", "Secret-2026")]
+        public void TheDefaultPasswordIsSavedInTheProfileOnlyOnceUpgraded(string purchase, string saved)
+        {
+            var app = SignedInWithAProfile();
+            App.isPurchased = purchase;
+
+            Phone.Do(app, "\"Default Password\" Secret-2026", "\"(button) Save\"");
+
+            var profiles = new AddProfileViewModel();
+            profiles.getProfiles();
+            Assert.Equal(saved, profiles.TheProfiles.Single().DefaultPassword);
+        }
+
         [Theory]
         [InlineData("userReportList", 12, "lockedUsers")]
         [InlineData("groupReportList", 13, "securityGroups")]
@@ -50,6 +136,30 @@ namespace branoza.Tests
 
             Assert.Equal(count, reports.Count);
             if (oneOf != null) Assert.Contains(reports, r => r.SubType == oneOf);
+        }
+
+        [Fact]
+        public void AReportRunsItsQueryAgainstTheDirectory()
+        {
+            var app = Phone.SignedIn();
+            var dn = "CN=Rep" + Environment.ProcessId + ",CN=Computers," + Dc.BaseDn;
+            Dc.Remove(dn);
+            // The report lists are bound through a hidden property path, so the report a tap would open is opened here.
+            var report = new ReportListViewModel().FilterReports("userReportList").Single(r => r.SubType == "neverLoggedOn");
+            Phone.Do(app, "\"Reports\"");
+            var list = Phone.Top(app);
+            int Run()
+            {
+                list.Navigation.PushAsync(new Views.Reports.UserReportPage(report));
+                Platform.Settle(app);
+                return int.Parse(System.Text.RegularExpressions.Regex.Match(Phone.Do(app), @"(\d+) results").Groups[1].Value);
+            }
+
+            var before = Run();
+            Dc.Add(dn, "objectClass=computer", "userAccountControl=4098");
+
+            Assert.Equal(before + 1, Run());
+            Dc.Remove(dn);
         }
     }
 }

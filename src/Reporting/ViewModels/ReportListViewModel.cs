@@ -55,37 +55,37 @@ namespace Reporting.ViewModels
             // within the initializer is the order shown to the user after filtering.
             var viewTypes = new List<ReportListModel>()
             {
-                new ReportListModel() {Name= "Locked users", Type ="userReportList",SubType = "lockedUsers", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting05 },
-                new ReportListModel() {Name= "Passwords that never expire", Type ="userReportList",SubType = "passwordsThatNeverExpire", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting05 },
-                new ReportListModel() {Name= "Not logged on in the past 30 days", Type ="userReportList",SubType = "notLoggedOnInThePast30Days", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting07 },
-                new ReportListModel() {Name= "Not logged on in the past 180 days", Type ="userReportList",SubType = "notLoggedOnInThePast180Days", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting07 },
-                new ReportListModel() {Name= "Never logged on", Type ="userReportList",SubType = "neverLoggedOn", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting07 },
-                new ReportListModel() {Name= "Expired passwords", Type ="userReportList",SubType = "passwordsExpired", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= "Passwords expiring next week", Type ="userReportList",SubType = "passwordExpiryInNextWeek", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= "Passwords expiring in the next two weeks", Type ="userReportList",SubType = "passwordExpiryInNextTwoWeeks", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= "Disabled accounts", Type ="userReportList",SubType = "disabledAccounts", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= "Inactive users", Type ="userReportList",SubType = "inactiveUsers", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= "Users who cannot change their password", Type ="userReportList",SubType = "usersWhoCantChangePasswords", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting07 },
-                new ReportListModel() {Name= "Guessed password check", Type ="userReportList",SubType = "guessedPasswordCheck", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= "New groups", Type ="groupReportList",SubType = "newGroupsCreated", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= "Deleted groups", Type ="groupReportList",SubType = "deletedGroups", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting07 },
-                new ReportListModel() {Name= "Modified groups", Type ="groupReportList",SubType = "groupsModified", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= "Groups with more than N members", Type ="groupReportList",SubType = "groupsWithMoreThanNMembers", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= "Groups that are not empty", Type ="groupReportList",SubType = "notEmptyGroups", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting07 },
-                new ReportListModel() {Name= "Group exclusions", Type ="groupReportList",SubType = "groupExclusions", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= "Groups with nested members", Type ="groupReportList",SubType = "groupsWithNestedMembers", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= "Groups with contacts", Type ="groupReportList",SubType = "groupsWithContacts", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= "Groups with computers", Type ="groupReportList",SubType = "groupsWithComputers", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= "Groups with users", Type ="groupReportList",SubType = "groupsWithUsers", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= "Distribution groups", Type ="groupReportList",SubType = "distributionGroups", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= "Security groups", Type ="groupReportList",SubType = "securityGroups", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
-                new ReportListModel() {Name= "Security groups not auto-tagged", Type ="groupReportList",SubType = "securityGroupsIsmktNonAutotag", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Locked users", Type ="User",SubType = "lockedUsers", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting05 },
+                new ReportListModel() {Name= "Passwords that never expire", Type ="User",SubType = "passwordsThatNeverExpire", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting05 },
+                new ReportListModel() {Name= "Not logged on in the past 30 days", Type ="User",SubType = "notLoggedOnInThePast30Days", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting07 },
+                new ReportListModel() {Name= "Not logged on in the past 180 days", Type ="User",SubType = "notLoggedOnInThePast180Days", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting07 },
+                new ReportListModel() {Name= "Never logged on", Type ="User",SubType = "neverLoggedOn", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting07 },
+                new ReportListModel() {Name= "Expired passwords", Type ="User",SubType = "passwordsExpired", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Passwords expiring next week", Type ="User",SubType = "passwordExpiryInNextWeek", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Passwords expiring in the next two weeks", Type ="User",SubType = "passwordExpiryInNextTwoWeeks", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Disabled accounts", Type ="User",SubType = "disabledAccounts", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Inactive users", Type ="User",SubType = "inactiveUsers", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Users who cannot change their password", Type ="User",SubType = "usersWhoCantChangePasswords", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting07 },
+                new ReportListModel() {Name= "Guessed password check", Type ="User",SubType = "guessedPasswordCheck", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "New groups", Type ="Group",SubType = "newGroupsCreated", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Deleted groups", Type ="Group",SubType = "deletedGroups", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting07 },
+                new ReportListModel() {Name= "Modified groups", Type ="Group",SubType = "groupsModified", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Groups with more than N members", Type ="Group",SubType = "groupsWithMoreThanNMembers", SelectionMode = Resource.WeekMonthSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Groups that are not empty", Type ="Group",SubType = "notEmptyGroups", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting07 },
+                new ReportListModel() {Name= "Group exclusions", Type ="Group",SubType = "groupExclusions", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Groups with nested members", Type ="Group",SubType = "groupsWithNestedMembers", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Groups with contacts", Type ="Group",SubType = "groupsWithContacts", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Groups with computers", Type ="Group",SubType = "groupsWithComputers", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Groups with users", Type ="Group",SubType = "groupsWithUsers", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Distribution groups", Type ="Group",SubType = "distributionGroups", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Security groups", Type ="Group",SubType = "securityGroups", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
+                new ReportListModel() {Name= "Security groups not auto-tagged", Type ="Group",SubType = "securityGroupsIsmktNonAutotag", SelectionMode = Resource.WorkWeekSelect, Image = AppConfig.Setting06 },
             };
-            // Only entries whose Type equals the argument exactly are returned, compared ordinally
-            // and case-sensitively. An unknown or null type yields an empty list, never null. With
-            // "userReportList" the first twelve entries come back in catalogue order;
+            // Type is the kind whose detail page a result opens; a tab asks for its kind's list by
+            // name ("userReportList" for "User"). An unknown or null type yields an empty list,
+            // never null. "userReportList" gives the first twelve entries in catalogue order;
             // "groupReportList" yields thirteen.
-            var returntypes = viewTypes.Where(r => r.Type == type).ToList();
+            var returntypes = viewTypes.Where(r => r.Type.ToLowerInvariant() + "ReportList" == type).ToList();
             return returntypes;
         }
 
