@@ -29,19 +29,20 @@ namespace branoza.Tests
         }
 
         [Fact]
-        public void SearchingGroupsListsTheMatchingGroups()
+        public void SearchingGroupsListsTheMatchingGroupsFilterCharactersIncluded()
         {
             var app = Phone.SignedIn();
-            Dc.Remove(Dn);
-            Dc.Add(Dn, "objectClass=group", "sAMAccountName=" + Name);
+            var dn = "CN=" + Name + "(a*b),CN=Users," + Dc.BaseDn;
+            Dc.Remove(dn);
+            Dc.Add(dn, "objectClass=group", "sAMAccountName=" + Name);
 
-            Phone.Do(app, "\"Groups\"", "\"Find\" " + Name);
+            Phone.Do(app, "\"Groups\"", "\"Find\" " + Name + "(a*b)");
             var search = (GroupSearchViewModel)Phone.Top(app).BindingContext;
             Assert.Single(search.Groups);
-            Phone.Do(app, "\"Find\" NoSuchGroup" + Name);
+            Phone.Do(app, "\"Find\" " + Name + "(a*c)");
             Assert.Empty(search.Groups);
             Assert.True(search.HasNoRecords);
-            Dc.Remove(Dn);
+            Dc.Remove(dn);
         }
 
         [Fact]

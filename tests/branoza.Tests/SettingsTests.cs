@@ -126,6 +126,36 @@ namespace branoza.Tests
             Assert.Equal(saved, profiles.TheProfiles.Single().DefaultPassword);
         }
 
+        [Fact]
+        public void UpgradingEndsUnpaidWithTheStoresAnswer()
+        {
+            var app = Phone.SignedIn();
+
+            Phone.Do(app, "\"Settings\"", "\"Professional - Yearly\"", "\"(button) Upgrade\"");
+
+            Assert.Contains("did not go through", Assert.Single(Platform.Dialogs).Message);
+            Assert.Equal("", App.isPurchased);
+        }
+
+        [Fact]
+        public void TheAboutAndSupportRowsOpenTheirPageMailAndStore()
+        {
+            var app = Phone.SignedIn();
+            var console = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                Phone.Do(app, "\"Settings\"", "\"Review Our App\"", "\"Email Support\"");
+                Assert.Contains("(web page) https://signature-app.example/terms-and-conditions/", Phone.Do(app, "\"Terms and Conditions\""));
+            }
+            finally { Console.SetOut(console); }
+
+            Assert.Contains("[store] would open the review page of YOUR_ANDROID_PACKAGE_NAME", output.ToString());
+            Assert.Contains("[email] would compose to support@signature-app.example", output.ToString());
+            Assert.Contains("Free User", output.ToString());
+        }
+
         [Theory]
         [InlineData("userReportList", 12, "lockedUsers")]
         [InlineData("groupReportList", 13, "securityGroups")]

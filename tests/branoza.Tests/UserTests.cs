@@ -27,5 +27,13 @@ namespace branoza.Tests
             Assert.Equal(2, Platform.Dialogs.Count);
             Assert.Null(Dc.Read(dn, "cn"));
         }
+
+        [Fact]
+        public void AccountExpiryDatesGoToTheDirectoryAsFileTimeAndBack()
+        {
+            Assert.Equal(116444736000000000, Branoza.Services.DirectoryHelper.DateTimeToTicks(new DateTime(1970, 1, 1)));
+            var expiry = new DateTime(2027, 3, 1, 12, 30, 0);
+            Assert.Equal(expiry, Branoza.Services.DirectoryHelper.TicksToDateTime(Branoza.Services.DirectoryHelper.DateTimeToTicks(expiry).ToString()));
+        }
     }
 }
