@@ -2,7 +2,7 @@
 // numbered actions and reads commands from standard input, typed by hand or piped from a file:
 //   N          act on action N (tap, toggle, choose a row...)      N text    type or pick text on action N
 //   "label"    act on the action whose line holds that label        "label" text
-//   back, menu, sleep, resume, quit
+//   back, sleep, resume, quit
 // While a dialog is open it shows in place of the screen and is answered the same way.
 using System.Text.RegularExpressions;
 using Xamarin.Forms;
