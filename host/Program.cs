@@ -39,7 +39,7 @@ namespace Host
                 case Label l:
                     if (l.GestureRecognizers.Count > 0) Taps(l, LabelText(l), depth); else Text(LabelText(l), depth);
                     return;
-                case Button b: Act("(button) " + b.Text, _ => ((IButtonController)b).SendClicked(), depth); return;
+                case Button b: Act((b.IsEnabled ? "(button) " : "(button off) ") + b.Text, _ => ((IButtonController)b).SendClicked(), depth); return;
                 case ImageButton ib: Act("(button) " + ib.Source, _ => ((IButtonController)ib).SendClicked(), depth); return;
                 case SearchBar s:
                     Act("(search) " + s.Placeholder + ": " + s.Text, t => { s.Text = t; ((ISearchBarController)s).OnSearchButtonPressed(); }, depth);
