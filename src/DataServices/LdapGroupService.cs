@@ -360,7 +360,7 @@ namespace DataServices
             }
             else if (model.GroupType == "Global")
             {
-                extraFilter = "(&(objectcategory=user)(objectclass=user)(|(!(distinguishedName={0})))";
+                extraFilter = "(&(objectcategory=user)(objectclass=user)(|(!(distinguishedName={0}))))";
             }
             else if (model.GroupType == "DomainLocal")
             {

@@ -114,5 +114,20 @@ namespace branoza.Tests
             if (open) Assert.Contains("No groups found to add", Phone.Do(app, "\"Add\"", "\"search\" " + Name));
             Dc.Remove(Dn);
         }
+
+        [Theory]
+        [InlineData("")]
+        [InlineData("Global")]
+        [InlineData("Universal")]
+        [InlineData("DomainLocal")]
+        [InlineData("DomainLocalSec")]
+        public void CandidateSearchesForEveryGroupTypeAreFiltersTheDirectoryTakes(string type)
+        {
+            Phone.SignedIn();
+            var group = new GroupDetailModel { GroupType = type };
+
+            Assert.NotEmpty(DataServices.LdapGroupService.GetAddRemoveGroupOptions(Dn, group));
+            Assert.NotEmpty(DataServices.LdapGroupService.GetAddRemoveGroupOptionsAlt(Dn, group));
+        }
     }
 }
