@@ -175,7 +175,7 @@ namespace AdReports
             DateTime thirtyDaysDT2 = DateTime.Today.AddDays(7-maxPasswordAgeDays);
             long thirtyDaysLong2 = thirtyDaysDT2.ToFileTimeUtc();   // use this for < comparasion
 
-            string filter = "(&(objectClass=person)(!(userAccountControl:1.2.840.113556.1.4.803:=2)(pwdLastSet>=" + thirtyDaysLong.ToString()+ ")(pwdLastSet<=" + thirtyDaysLong2.ToString() + ")))";
+            string filter = "(&(objectClass=person)(!(userAccountControl:1.2.840.113556.1.4.803:=2))(pwdLastSet>=" + thirtyDaysLong.ToString()+ ")(pwdLastSet<=" + thirtyDaysLong2.ToString() + "))";
 
 
 
@@ -222,7 +222,7 @@ namespace AdReports
             DateTime thirtyDaysDT = DateTime.Today.AddDays(-maxPasswordAgeDays);
             long thirtyDaysLong = thirtyDaysDT.ToFileTimeUtc();
 
-            string filter = "(&(objectClass=person)(!(userAccountControl:1.2.840.113556.1.4.803:=2)(pwdLastSet>=" + thirtyDaysLong.ToString() + ")))";
+            string filter = "(&(objectClass=person)(!(userAccountControl:1.2.840.113556.1.4.803:=2))(pwdLastSet>=" + thirtyDaysLong.ToString() + "))";
 
 
             List<UserReportModel> Data = new List<UserReportModel>();
@@ -280,7 +280,7 @@ namespace AdReports
             // bound.
             long todayLong = todayDT.ToFileTimeUtc();   // use this for < comparasion
 
-            string filter = "(&(objectClass=person)(!(userAccountControl:1.2.840.113556.1.4.803:=2)(pwdLastSet<=" + todayLong.ToString() + ")))";
+            string filter = "(&(objectClass=person)(!(userAccountControl:1.2.840.113556.1.4.803:=2))(pwdLastSet<=" + todayLong.ToString() + "))";
 
 
 

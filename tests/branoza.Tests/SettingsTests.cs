@@ -168,14 +168,16 @@ namespace branoza.Tests
             if (oneOf != null) Assert.Contains(reports, r => r.SubType == oneOf);
         }
 
-        [Fact]
-        public void AReportRunsItsQueryAgainstTheDirectory()
+        [Theory]
+        [InlineData("neverLoggedOn", "computer", "4098")]
+        [InlineData("notLoggedOnInThePast180Days", "user", "544")]
+        public void AReportRunsItsQueryAgainstTheDirectory(string subType, string objectClass, string accountControl)
         {
             var app = Phone.SignedIn();
             var dn = "CN=Rep" + Environment.ProcessId + ",CN=Computers," + Dc.BaseDn;
             Dc.Remove(dn);
             // The report lists are bound through a hidden property path, so the report a tap would open is opened here.
-            var report = new ReportListViewModel().FilterReports("userReportList").Single(r => r.SubType == "neverLoggedOn");
+            var report = new ReportListViewModel().FilterReports("userReportList").Single(r => r.SubType == subType);
             Phone.Do(app, "\"Reports\"");
             var list = Phone.Top(app);
             int Run()
@@ -186,7 +188,7 @@ namespace branoza.Tests
             }
 
             var before = Run();
-            Dc.Add(dn, "objectClass=computer", "userAccountControl=4098");
+            Dc.Add(dn, "objectClass=" + objectClass, "userAccountControl=" + accountControl);
 
             Assert.Equal(before + 1, Run());
             Dc.Remove(dn);
