@@ -15,7 +15,8 @@ namespace branoza.Tests
             Phone.Do(app, "\"Users\"", "\"Add\"");
             Platform.Answer(0);
 
-            Phone.Do(app, "\"First Name\" Ann", "\"Last Name\" " + last, "\"OU\" CN=Users," + Dc.BaseDn, "\"Password:\" Passw0rd-2026!", "\"Create User\"");
+            Assert.Contains("Email: Ann." + last + "@", Phone.Do(app, "\"First Name\" Ann", "\"Last Name\" " + last));
+            Phone.Do(app, "\"OU\" CN=Users," + Dc.BaseDn, "\"Password:\" Passw0rd-2026!", "\"Create User\"");
             Assert.Single(Platform.Dialogs);
             Platform.Answer(0);
             Assert.Null(Dc.Read(dn, "cn"));
