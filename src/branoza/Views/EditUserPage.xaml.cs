@@ -93,28 +93,6 @@ namespace branoza.Views
                 {
                     try
                     {
-                        // A fresh model is built rather than reusing the loaded userDetails, so
-                        // only the fields assigned below reach UpdateUser.
-                        Models.UserDetailModel userDetail = new Models.UserDetailModel();
-                        userDetail.FirstName = viewModel.FirstName;
-                        userDetail.LastName = viewModel.LastName;
-                        userDetail.Initials = viewModel.Initials;
-                        userDetail.DisplayName = viewModel.DisplayName;
-                        userDetail.Description = viewModel.Description;
-                        userDetail.Email = viewModel.Email;
-                        userDetail.Mobile = viewModel.Mobile;
-                        userDetail.Phone = viewModel.Phone;
-                        userDetail.Title = viewModel.Title;
-                        userDetail.Department = viewModel.Department;
-                        userDetail.Company = viewModel.Company;
-                        userDetail.Office = viewModel.Office;
-                        userDetail.Street = viewModel.Street;
-                        userDetail.POBox = viewModel.POBox;
-                        userDetail.City = viewModel.City;
-                        userDetail.State = viewModel.State;
-                        userDetail.Country = viewModel.Country;
-                        userDetail.Zip = viewModel.Zip;
-                        userDetail.DistinguishedName = viewModel.DistinguishedName;
                         // Any exception from the directory update lands in the catch below, which
                         // shows its message and keeps the page open so the user can retry.
                         if (!DirectoryService.UpdateUser(viewModel)) return;
