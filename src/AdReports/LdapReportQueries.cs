@@ -75,10 +75,8 @@ namespace AdReports
             // counts 100-nanosecond ticks since 1601, which is the same unit lastLogonTimestamp
             // uses, so the two can be compared as plain integers in the filter.
             DateTime thirtyDaysDT = DateTime.Today.AddDays(-30);
-            long thirtyDaysLong = thirtyDaysDT.ToFileTimeUtc();   // use this for > comparasion
-            // The LDAP filter grammar has no ">", only ">=" and "<=". Keep that in mind if this
-            // comparison is changed.
-            string filter = "(lastLogonTimestamp>" +thirtyDaysLong.ToString()+ ")";
+            long thirtyDaysLong = thirtyDaysDT.ToFileTimeUtc();
+            string filter = "(lastLogonTimestamp>=" +thirtyDaysLong.ToString()+ ")";
 
 
             List<UserReportModel> Data = new List<UserReportModel>();

@@ -169,9 +169,10 @@ namespace branoza.Tests
         }
 
         [Theory]
-        [InlineData("neverLoggedOn", "computer", "4098")]
-        [InlineData("notLoggedOnInThePast180Days", "user", "544")]
-        public void AReportRunsItsQueryAgainstTheDirectory(string subType, string objectClass, string accountControl)
+        [InlineData("neverLoggedOn", "objectClass=computer", "userAccountControl=4098")]
+        [InlineData("notLoggedOnInThePast180Days", "objectClass=user", "userAccountControl=544")]
+        [InlineData("passwordsExpired", "objectClass=computer", "lastLogonTimestamp=200000000000000000")]
+        public void AReportRunsItsQueryAgainstTheDirectory(string subType, params string[] attributes)
         {
             var app = Phone.SignedIn();
             var dn = "CN=Rep" + Environment.ProcessId + ",CN=Computers," + Dc.BaseDn;
@@ -188,7 +189,7 @@ namespace branoza.Tests
             }
 
             var before = Run();
-            Dc.Add(dn, "objectClass=" + objectClass, "userAccountControl=" + accountControl);
+            Dc.Add(dn, attributes);
 
             Assert.Equal(before + 1, Run());
             Dc.Remove(dn);
