@@ -22,9 +22,8 @@ namespace branoza.Tests
             Assert.Contains("(tap) " + Dc.BaseDn, screen);
             Assert.True(browse.BrowseData.Count > 1);
 
-            Phone.Do(app, "\"Search by name\" " + Name);
+            Assert.Contains("1 out of 1 ITEMS", Phone.Do(app, "\"Search by name\" " + Name));
             Assert.Single(browse.BrowseData);
-            Assert.Equal("1 out of 1 ITEMS", browse.NoOfRecordString);
             Assert.Contains("No records found", Phone.Do(app, "\"(segments)\" Phone"));
             Assert.Contains("Search by phone", Phone.Do(app));
             Dc.Remove(ou);

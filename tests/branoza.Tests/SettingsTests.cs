@@ -138,6 +138,17 @@ namespace branoza.Tests
         }
 
         [Fact]
+        public void RestoringPurchasesEndsUnpaidWithTheStoresRestoreAnswer()
+        {
+            var app = Phone.SignedIn();
+
+            Phone.Do(app, "\"Settings\"", "\"Professional - Monthly\"", "\"Restore purchases\"");
+
+            Assert.Empty(Platform.Dialogs);
+            Assert.Equal("", App.isPurchased);
+        }
+
+        [Fact]
         public void TheAboutAndSupportRowsOpenTheirPageMailAndStore()
         {
             var app = Phone.SignedIn();

@@ -104,10 +104,10 @@ namespace branoza.Views
                         if (!DirectoryHelper.Delete(user.DistinguishedName)) { break;}
                         else
                         {
-                            // Set before popping so that OnAppearing and the Disappearing handler
-                            // skip reloading a user that is gone.
+                            // Set before going back so that OnAppearing skips reloading a user that
+                            // is gone.
                             user.IsDeleted = true;
-                            await Navigation.PopAsync(true);
+                            parentPage.GoBack();
                         }
                         break;
                     case Constants.OptionsMoveUser:

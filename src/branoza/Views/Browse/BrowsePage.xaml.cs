@@ -4,6 +4,7 @@ using Xamarin.Forms;
 
 using branoza.Models.Browse;
 using BrowseViewModels;
+using branoza.Helpers;
 
 namespace branoza.Views.Browse
 {
@@ -189,6 +190,13 @@ namespace branoza.Views.Browse
 
         private async void UsersList_SelectedItemChanged(object sender, SelectedItemChangedEventArgs args)
         {
+            BrowseModel item = args.SelectedItem as BrowseModel;
+            if (item?.DistinguishedName == null) { return; }
+            // Only a container or an OU holds entries, so only those open the level under them.
+            if (item.ObjectClass == COMMON.CONTAINER_CLASS || item.ObjectClass == COMMON.OU_CLASS)
+            {
+                await Navigation.PushAsync(new BrowsePage(item));
+            }
         }
 
         private void PropertyChanged(object sender, EventArgs e)

@@ -65,6 +65,7 @@ namespace branoza.Views.Groups
             lbl_nr_member.Text = vDetailModel.NoOfMembers;
             lbl_type.Text = vDetailModel.GroupType;
             lbl_scope.Text = vDetailModel.GroupScope;
+            lbl_description.Text = vDetailModel.Description;
 
             refresh_ListMenu();
 

@@ -26,7 +26,7 @@ namespace branoza.Views.Settings
 
         void restorePurchasesButton_Clicked(object sender, EventArgs e)
         {
-            DirectoryHelper.PurchaseProductAsync(ProductInfo.SIGNIFY_PROF_MONTHLY, ProductInfo.SIGNIFY_PROF_YEARLY);
+            DirectoryHelper.RestorePurchasesAsync(ProductInfo.SIGNIFY_PROF_MONTHLY, ProductInfo.SIGNIFY_PROF_YEARLY);
         }
     }
 }
