@@ -3,7 +3,7 @@
 # base DC=example,DC=test). Installs it if missing, provisions it once, trusts its CA system-wide
 # (so LDAPS and StartTLS validate), starts it and waits until it answers.
 #   scripts/dc.sh        install/provision/start (idempotent); prints the administrator's bind name
-#   scripts/dc.sh stop   stops it by the pid it wrote
+#   scripts/dc.sh stop   stops it by the pid it wrote and waits until it has ended
 set -euo pipefail
 DIR=${BRANOZA_DC_DIR:-/var/tmp/branoza-dc}
 PASS=${BRANOZA_DC_PASSWORD:-Branoza-Admin-2026}
@@ -14,6 +14,7 @@ running() { [ -f "$PIDFILE" ] && kill -0 "$(cat "$PIDFILE")" 2>/dev/null; }
 
 if [ "${1:-}" = stop ]; then
   if running; then $SUDO kill -TERM -- "-$(cat "$PIDFILE")" 2>/dev/null || $SUDO kill -TERM "$(cat "$PIDFILE")"; fi
+  while running; do sleep 0.2; done
   exit 0
 fi
 

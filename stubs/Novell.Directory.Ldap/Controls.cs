@@ -136,6 +136,6 @@ namespace Novell.Directory.Ldap.Utilclass
     {
         public static string Get(int code) => Enum.IsDefined(typeof(Protocols.ResultCode), code)
             ? ((Protocols.ResultCode)code).ToString()
-            : code switch { 81 => "ServerDown", 85 => "Timeout", 86 => "AuthUnknown", 91 => "ConnectError", _ => "LdapError" };
+            : code switch { 49 => "InvalidCredentials", 81 => "ServerDown", 85 => "Timeout", 86 => "AuthUnknown", 91 => "ConnectError", _ => "LdapError" };
     }
 }

@@ -5,6 +5,7 @@
 // trust store). UserDefinedServerCertValidationDelegate can be subscribed, but Linux cannot call
 // it. Digest-MD5: the served library refuses it on Linux; that refusal is passed on as LdapException.
 // A null DN goes out as the empty DN, so the server answers it (libldap would abort the process).
+// Connected reads the root DSE to tell a connection the server has dropped, as the real client's reader does.
 using System.Net;
 using System.Net.Security;
 using System.Text;
@@ -213,7 +214,25 @@ namespace Novell.Directory.Ldap
 
         public bool SecureSocketLayer { get; set; }
 
-        public bool Connected { get; private set; }
+        bool connected;
+
+        /// <summary>
+        /// False once the server has dropped the connection, as the real client's reader tells from
+        /// the closed socket: here a root DSE read that fails with ServerDown (81) is the sign.
+        /// </summary>
+        public bool Connected
+        {
+            get
+            {
+                if (connected)
+                {
+                    try { connection.SendRequest(new Protocols.SearchRequest("", "(objectClass=*)", Protocols.SearchScope.Base, "1.1")); }
+                    catch (Protocols.LdapException e) when (e.ErrorCode == 81) { connected = false; }
+                    catch (Protocols.DirectoryException) { }
+                }
+                return connected;
+            }
+        }
 
         public LdapSearchConstraints SearchConstraints { get; } = new LdapSearchConstraints();
 
@@ -234,6 +253,8 @@ namespace Novell.Directory.Ldap
         /// <summary>Opens the connection with an anonymous bind, so the root DSE can be read before signing in.</summary>
         public void Connect(string host, int port)
         {
+            // libldap would fall back to its default host; the real client cannot connect without one.
+            if (string.IsNullOrWhiteSpace(host)) throw new LdapException(91, "No host to connect to");
             var c = new Protocols.LdapConnection(new Protocols.LdapDirectoryIdentifier(host, port))
             {
                 AuthType = Protocols.AuthType.Anonymous,
@@ -254,7 +275,7 @@ namespace Novell.Directory.Ldap
                 c.Dispose();
                 throw;
             }
-            Connected = true;
+            connected = true;
         }
 
         public void StartTls() => Run(() => connection.SessionOptions.StartTransportLayerSecurity(null));
@@ -277,7 +298,7 @@ namespace Novell.Directory.Ldap
         {
             connection?.Dispose();
             connection = null;
-            Connected = false;
+            connected = false;
         }
 
         public void Dispose() => Disconnect();

@@ -39,6 +39,14 @@ namespace branoza.Tests
             catch (LdapException e) when (e.ResultCode == 32) { return null; }
         }
 
+        /// <summary>Stops and starts the server, so it drops every connection from its side.</summary>
+        public static void Restart()
+        {
+            var root = AppContext.BaseDirectory[..AppContext.BaseDirectory.IndexOf("/tests/")];
+            foreach (var args in new[] { "stop", "" })
+                System.Diagnostics.Process.Start(root + "/scripts/dc.sh", args).WaitForExit();
+        }
+
         public static void Remove(params string[] dns)
         {
             foreach (var dn in dns)

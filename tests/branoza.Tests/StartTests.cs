@@ -21,10 +21,10 @@ namespace branoza.Tests
         public static Page Top(App app) => Platform.Chain(app).Last();
 
         /// <summary>Signs in from the login page with the chosen bind option and lets the app settle.</summary>
-        public static void SignIn(App app, Action<LoginViewModel> option = null, string password = null)
+        public static void SignIn(App app, Action<LoginViewModel> option = null, string password = null, string host = Dc.Host)
         {
             var login = (LoginViewModel)Top(app).BindingContext;
-            login.Host = Dc.Host;
+            login.Host = host;
             login.Username = Dc.Admin;
             login.Password = password ?? Dc.Password;
             if (option != null)
@@ -89,14 +89,16 @@ namespace branoza.Tests
             Assert.Contains("(86)", alert.Message);
         }
 
-        [Fact]
-        public void AWrongPasswordShowsTheServersRefusal()
+        [Theory]
+        [InlineData(Dc.Host, "wrong", "InvalidCredentials (49)")]
+        [InlineData("", null, "ConnectError (91)")]
+        public void AWrongPasswordOrNoHostShowsTheRefusal(string host, string password, string refusal)
         {
             var app = Phone.Start();
-            Phone.SignIn(app, password: "wrong");
+            Phone.SignIn(app, password: password, host: host);
 
             Assert.IsType<LoginRadioPage>(Phone.Top(app));
-            Assert.Contains("(49)", Assert.Single(Platform.Dialogs).Message);
+            Assert.Contains(refusal, Assert.Single(Platform.Dialogs).Message);
         }
 
         [Theory]
@@ -134,14 +136,16 @@ namespace branoza.Tests
         }
 
         [Fact]
-        public void ResumeSignsInAgainAfterTheConnectionDropped()
+        public void ResumeSignsInAgainAfterTheServerDroppedTheConnection()
         {
             var app = Phone.SignedIn();
-            App.Connection.Disconnect();
+            var dropped = App.Connection;
+            Dc.Restart();
 
             app.SendResume();
             Platform.Settle(app);
 
+            Assert.NotSame(dropped, App.Connection);
             Assert.True(App.IsUserLoggedIn());
         }
     }
