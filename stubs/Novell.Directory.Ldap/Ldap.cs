@@ -226,9 +226,8 @@ namespace Novell.Directory.Ldap
             {
                 if (connected)
                 {
-                    try { connection.SendRequest(new Protocols.SearchRequest("", "(objectClass=*)", Protocols.SearchScope.Base, "1.1")); }
-                    catch (Protocols.LdapException e) when (e.ErrorCode == 81) { connected = false; }
-                    catch (Protocols.DirectoryException) { }
+                    try { GetRootDseInfo(); }
+                    catch (LdapException e) { connected = e.ResultCode != 81; }
                 }
                 return connected;
             }
