@@ -5,7 +5,7 @@
 // trust store). UserDefinedServerCertValidationDelegate can be subscribed, but Linux cannot call
 // it. Digest-MD5: the served library refuses it on Linux; that refusal is passed on as LdapException.
 // A null DN goes out as the empty DN, so the server answers it (libldap would abort the process).
-// Connected reads the root DSE to tell a connection the server has dropped, as the real client's reader does.
+// Connected turns false once a request, or its own root DSE read, finds the server has dropped the connection, as the real client's reader does.
 using System.Net;
 using System.Net.Security;
 using System.Text;
@@ -218,7 +218,7 @@ namespace Novell.Directory.Ldap
 
         /// <summary>
         /// False once the server has dropped the connection, as the real client's reader tells from
-        /// the closed socket: here a root DSE read that fails with ServerDown (81) is the sign.
+        /// the closed socket: here any request that failed with ServerDown (81), or a root DSE read now.
         /// </summary>
         public bool Connected
         {
@@ -227,7 +227,7 @@ namespace Novell.Directory.Ldap
                 if (connected)
                 {
                     try { GetRootDseInfo(); }
-                    catch (LdapException e) { connected = e.ResultCode != 81; }
+                    catch (LdapException) { }
                 }
                 return connected;
             }
@@ -244,7 +244,12 @@ namespace Novell.Directory.Ldap
         {
             if (connection == null) throw new LdapException(91, "Not connected");
             try { return call(); }
-            catch (Exception e) when (e is Protocols.DirectoryException or ArgumentException or InvalidOperationException) { throw LdapException.From(e); }
+            catch (Exception e) when (e is Protocols.DirectoryException or ArgumentException or InvalidOperationException)
+            {
+                var error = LdapException.From(e);
+                if (error.ResultCode == 81) connected = false;
+                throw error;
+            }
         }
 
         void Run(Action call) => Run(() => { call(); return 0; });

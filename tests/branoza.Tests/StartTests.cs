@@ -141,6 +141,7 @@ namespace branoza.Tests
             var app = Phone.SignedIn();
             var dropped = App.Connection;
             Dc.Restart();
+            Phone.Do(app, "\"Computers\"", "\"Search computers\" DC");
 
             app.SendResume();
             Platform.Settle(app);
