@@ -109,7 +109,8 @@ namespace ActiveDirectoryClient
                 userModel.DistinguishedName = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText26());
                 // The account-control attribute is rendered as a binary string, so that individual
                 // flag bits can be tested by position in the next lines.
-                var UserAccountControl = DirectoryHelper.ToBinaryString(int.Parse(DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText34())));
+                var accountControl = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText34());
+                var UserAccountControl = string.IsNullOrEmpty(accountControl) ? string.Empty : DirectoryHelper.ToBinaryString(int.Parse(accountControl));
                 bool lockedAccount = DirectoryHelper.IsMatchValue(DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText60()));
                 bool enabledAccount = DirectoryHelper.HasFlagAtOffset2(UserAccountControl);
                 // An account that is not locked gets an image built from a null file, so only
@@ -123,10 +124,11 @@ namespace ActiveDirectoryClient
                 users.Add(userModel);
             }
 
-            // The server reports the real list size in its response control. If no such control
-            // comes back, TotalCount keeps the value the caller passed in, so paging continues
-            // with the old estimate.
-            var control = results.ResponseControls?.Where(rc => (rc.Id == LdapAttributes.SORT_RESPONSE_OID || rc.Id == LdapAttributes.VLV_RESPONSE_OID)).FirstOrDefault();
+            // The server reports the real list size in its virtual list view response control,
+            // not in the sort response that may come before it. If no such control comes back,
+            // TotalCount keeps the value the caller passed in, so paging continues with the old
+            // estimate.
+            var control = results.ResponseControls?.Where(rc => rc.Id == LdapAttributes.VLV_RESPONSE_OID).FirstOrDefault();
             if (control != null)
             {
                 LdapVirtualListResponse listResponse = new LdapVirtualListResponse(control.Id, control.Critical, control.GetValue());
@@ -201,7 +203,8 @@ namespace ActiveDirectoryClient
                 userModel.Title = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText08());
                 userModel.SamAccountName = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText15());
                 userModel.DistinguishedName = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText26());
-                var UserAccountControl = DirectoryHelper.ToBinaryString(int.Parse(DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText34())));
+                var accountControl = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText34());
+                var UserAccountControl = string.IsNullOrEmpty(accountControl) ? string.Empty : DirectoryHelper.ToBinaryString(int.Parse(accountControl));
                 bool lockedAccount = DirectoryHelper.IsMatchValue(DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText60()));
                 bool enabledAccount = DirectoryHelper.HasFlagAtOffset2(UserAccountControl);
                 // As in the paged search, only locked accounts get a lock icon, and enabled and
@@ -235,6 +238,7 @@ namespace ActiveDirectoryClient
             attributes.Add(AppConfig.GetText08());
             attributes.Add(AppConfig.GetText10());
             attributes.Add(AppConfig.GetText11());
+            attributes.Add(AppConfig.GetText12());
             attributes.Add(AppConfig.GetText13());
             attributes.Add(AppConfig.GetText14());
             attributes.Add(AppConfig.GetText15());
@@ -337,8 +341,9 @@ namespace ActiveDirectoryClient
                 var tempSID = GetAttributeBytesOrNull(attributeSet, AppConfig.GetText27());
 
                 // UserAccountControl is still the raw numeric string at this point, and it is
-                // turned into the binary flag string that is tested further down.
-                details.UserAccountControlBinary = DirectoryHelper.ToBinaryString(int.Parse(details.UserAccountControl));
+                // turned into the binary flag string that is tested further down; a missing value
+                // gives an empty string.
+                details.UserAccountControlBinary = string.IsNullOrEmpty(details.UserAccountControl) ? string.Empty : DirectoryHelper.ToBinaryString(int.Parse(details.UserAccountControl));
                 details.SID = DirectoryHelper.BytesToSid(tempSID);
                 details.UserLock = GetAttributeStringOrNull(attributeSet, AppConfig.GetText60());
                 details.UserMustChangePasswordNextLogon = GetAttributeStringOrNull(attributeSet, AppConfig.GetText61());
@@ -364,6 +369,9 @@ namespace ActiveDirectoryClient
                 // rest are ignored.
                 break;
             }
+
+            // No matching user: nothing to add the password age to.
+            if (details == null) return null;
 
             //calcular o password expires.
 
@@ -529,7 +537,7 @@ namespace ActiveDirectoryClient
                 IEnumerator attributeEnumerator = nextEntry.GetAttributeSet().GetEnumerator();
                 while (attributeEnumerator.MoveNext())
                 {
-                    var attribute = (LdapAttribute)attributeEnumerator.Current;
+                    var attribute = ((KeyValuePair<string, LdapAttribute>)attributeEnumerator.Current).Value;
                     AttributesModel am = new AttributesModel();
                     am.Key = attribute.Name;
                     am.Value = attribute.StringValue;

@@ -311,16 +311,15 @@ namespace Configuration
         }
 
         /// <summary>
-        /// Runs on its own after the caller has moved on. The caller therefore cannot wait for the
-        /// value, and an exception thrown after the first await does not reach the caller's
-        /// try/catch. A null result, meaning nothing is stored, leaves the current field unchanged
-        /// and never clears it.
+        /// The getter waits for it, so an exception it throws reaches the getter's try/catch.
+        /// A null result, meaning nothing is stored, leaves the current field unchanged and never
+        /// clears it.
         /// </summary>
-        private static async void LoadDefaultPassword()
+        private static async Task LoadDefaultPassword()
         {
             // Uses the same storage key as the setter; changing one without the other splits reads
             // from writes.
-            string stored = await SecureStorage.GetAsync(StringTable.GetString2(6804));
+            string stored = await SecureStorage.GetAsync(StringTable.GetString2(6804)).ConfigureAwait(false);
             if (stored != null)
             {
                 defaultPassword = stored;
@@ -328,19 +327,17 @@ namespace Configuration
         }
 
         /// <summary>
-        /// The getter returns whatever the field holds at that moment. The load it starts usually
-        /// finishes later, so the first read after launch may give null, and the stored value shows
-        /// up only on a later read.
+        /// The getter loads the stored value and returns it, so the first read after launch
+        /// already gives a stored password.
         /// </summary>
         public static string DefaultPassword
         {
             get
             {
-                // Only exceptions raised before the first await inside LoadDefaultPassword are
-                // caught here. Any failure is ignored, and the cached field is returned.
+                // Any failure of the load is ignored, and the cached field is returned.
                 try
                 {
-                    LoadDefaultPassword();
+                    LoadDefaultPassword().Wait();
                 }
                 catch (Exception)
                 {

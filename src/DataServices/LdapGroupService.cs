@@ -224,29 +224,29 @@ namespace DataServices
 
 
         /// <summary>
-        /// Builds the candidate list for adding to a group. The group type chooses which
-        /// samAccountType values are allowed.
+        /// Builds the candidate list for adding to a group: entries whose name starts with the
+        /// search text. The group type chooses which samAccountType values are allowed.
         /// </summary>
         public static List<AddRemoveGroupModel> GetAddRemoveGroupOptions(string searchText, GroupDetailModel model)
         {
             // This default applies to any group type not matched below. It allows only the first
             // samAccountType value.
-            string extraFilter = "(&(samAccountType=805306368)(!(distinguishedName={0})))";
+            string extraFilter = "(&(samAccountType=805306368)(name={0}*))";
             if (model.GroupType == "DomainLocalSec")
             {
-                extraFilter = "(&(|(samAccountType=805306368)(samAccountType=268435456)(samAccountType=536870912))(!(distinguishedName={0})))";
+                extraFilter = "(&(|(samAccountType=805306368)(samAccountType=268435456)(samAccountType=536870912))(name={0}*))";
             }
             else if (model.GroupType == "Global")
             {
-                extraFilter = "(&(|(samAccountType=805306368)(samAccountType=268435456))(!(distinguishedName={0})))";
+                extraFilter = "(&(|(samAccountType=805306368)(samAccountType=268435456))(name={0}*))";
             }
             else if (model.GroupType == "Universal")
             {
-                extraFilter = "(&(|(samAccountType=805306368)(samAccountType=268435456))(!(distinguishedName={0})))";
+                extraFilter = "(&(|(samAccountType=805306368)(samAccountType=268435456))(name={0}*))";
             }
             else if (model.GroupType == "DomainLocal")
             {
-                extraFilter = "(&(|(samAccountType=805306368)(samAccountType=268435456))(!(distinguishedName={0})))";
+                extraFilter = "(&(|(samAccountType=805306368)(samAccountType=268435456))(name={0}*))";
             }
             // Empty text skips escaping. EscapeFilterValue would return it unchanged anyway, so
             // both paths produce the same string.
@@ -353,18 +353,18 @@ namespace DataServices
         public static List<AddRemoveGroupModel> GetAddRemoveGroupOptionsAlt(string searchText, GroupDetailModel model)
         {
             // This default covers every group type not matched below, including Universal.
-            string extraFilter = "(&(objectcategory=user)(objectclass=user)(!(distinguishedName={0})))";
+            string extraFilter = "(&(objectcategory=user)(objectclass=user)(name={0}*))";
             if (model.GroupType == "DomainLocalSec")
             {
-                extraFilter = "(&(|(objectcategory=user)(objectcategory=group))(!(distinguishedName={0})))";
+                extraFilter = "(&(|(objectcategory=user)(objectcategory=group))(name={0}*))";
             }
             else if (model.GroupType == "Global")
             {
-                extraFilter = "(&(objectcategory=user)(objectclass=user)(|(!(distinguishedName={0}))))";
+                extraFilter = "(&(objectcategory=user)(objectclass=user)(|(name={0}*)))";
             }
             else if (model.GroupType == "DomainLocal")
             {
-                extraFilter = "(&(objectcategory=user)(objectclass=user)(!(distinguishedName={0})))";
+                extraFilter = "(&(objectcategory=user)(objectclass=user)(name={0}*))";
             }
 
             // Empty text is inserted as is. Non-empty text is escaped first.

@@ -10,7 +10,7 @@ namespace GroupMembership
 {
     /// <summary>
     /// Lists groups the chosen group (Group) can be added to, filtered by the search query; a
-    /// "Security Group" type yields no candidates.
+    /// "Distribution Group" type yields no candidates.
     /// </summary>
     internal class GroupSearchViewModel : INotifyPropertyChanged
     {
@@ -47,7 +47,7 @@ namespace GroupMembership
             // Set before the type check so the distribution branch can overwrite it; the message
             // only shows when HasNoRecords is true.
             HasNoRecordsMessage = "No groups found to add";
-            if (GroupDetail.GroupType != "Security Group")
+            if (GroupDetail.GroupType != "Distribution Group")
             {
                 var groups = LdapGroupService.GetAddRemoveGroupOptionsAlt(query, GroupDetail);
                 // A group cannot be added to itself, so its own entry is dropped by distinguished

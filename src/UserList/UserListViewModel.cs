@@ -156,7 +156,7 @@ namespace UserList
             LoadUsers(SearchString);
         }
 
-        public void LoadUsers(string SearchString)
+        public async void LoadUsers(string SearchString)
         {
             IsLoading = true;
             UserDialogs.Instance.ShowLoading();
@@ -167,9 +167,8 @@ namespace UserList
             // Read right after Start, so the value here is close to zero until the final Time
             // assignment.
             Time = ((stopWatch.ElapsedMilliseconds) * 1000).ToString();
-            // The search runs synchronously on the calling thread, so the loading dialog stays up
-            // until it returns.
-            List<UserModel> Response = DirectoryService.SearchUsers(SearchString);
+            // The search runs off the main thread, so the loading dialog shows while it runs.
+            List<UserModel> Response = await Task.Run(() => DirectoryService.SearchUsers(SearchString));
             TotalCount = Response.Count;
             Users = Response;
             HasNoUsers = Users.Count == 0 ? true : false;

@@ -126,8 +126,11 @@ namespace branoza.Tests
             Phone.SignedIn();
             var group = new GroupDetailModel { GroupType = type };
 
-            Assert.NotEmpty(DataServices.LdapGroupService.GetAddRemoveGroupOptions(Dn, group));
-            Assert.NotEmpty(DataServices.LdapGroupService.GetAddRemoveGroupOptionsAlt(Dn, group));
+            Assert.NotEmpty(DataServices.LdapGroupService.GetAddRemoveGroupOptions("", group));
+            Assert.NotEmpty(DataServices.LdapGroupService.GetAddRemoveGroupOptionsAlt("", group));
+            // The search text matches names.
+            Assert.Empty(DataServices.LdapGroupService.GetAddRemoveGroupOptions("NoSuchName", group));
+            Assert.Empty(DataServices.LdapGroupService.GetAddRemoveGroupOptionsAlt("NoSuchName", group));
         }
     }
 }

@@ -30,6 +30,23 @@ namespace branoza.Tests
         }
 
         [Fact]
+        public void SearchingUsersListsTheMatchesWhileTheMainThreadRuns()
+        {
+            var app = Phone.SignedIn();
+            Phone.Do(app, "\"Users\"");
+            var users = (UserList.UserListViewModel)Phone.Top(app).BindingContext;
+
+            users.SearchCommand.Execute("Administrator");
+            Assert.True(users.IsLoading);
+            Platform.Settle(app);
+
+            Assert.False(users.IsLoading);
+            Assert.Single(users.Users);
+            Assert.Contains("1 Result(s) Found", Phone.Do(app));
+            Assert.Null(ActiveDirectoryClient.DirectoryService.GetUserDetails("NoSuchUser"));
+        }
+
+        [Fact]
         public void AccountExpiryDatesGoToTheDirectoryAsFileTimeAndBack()
         {
             Assert.Equal(116444736000000000, Branoza.Services.DirectoryHelper.DateTimeToTicks(new DateTime(1970, 1, 1)));

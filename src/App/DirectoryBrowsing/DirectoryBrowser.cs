@@ -319,8 +319,8 @@ namespace branoza.DirectoryBrowsing
 
         /// <summary>
         /// Reads every direct child of baseDn with the simple paged results control and requests
-        /// the next page until the server stops returning the control. All pages are merged and
-        /// sorted.
+        /// the next page until the server returns no control or an empty cookie. All pages are
+        /// merged and sorted.
         /// </summary>
         public static List<BrowseModel> GetAllBrowseItems(string filter, string baseDn, int folderType)
         {
@@ -355,9 +355,10 @@ namespace branoza.DirectoryBrowsing
             int offset = 0;
             //------ Pagination block ------//
             int pageSize = 100;
-            // The loop runs until a page arrives without a paging response control.
+            // The loop runs until a page arrives without a paging response control or with an empty cookie.
             bool isLastPage = false;
             LdapControl control = null;
+            byte[] cookie = null;
             // Don't chase referrals            
             do
             {
@@ -371,7 +372,7 @@ namespace branoza.DirectoryBrowsing
                 request.Add(
                     control == null ?
                         new Asn1OctetString("") :
-                        new Asn1OctetString(control.GetValue()));
+                        new Asn1OctetString(cookie));
 
                 // Create the search constraints and set the maximum number of results to return
                 LdapSearchConstraints constraints = new LdapSearchConstraints();
@@ -390,10 +391,6 @@ namespace branoza.DirectoryBrowsing
 
                 while (result.HasMore())
                 {
-                    // The response control holding the next cookie is read from the result as
-                    // entries are consumed. Its value feeds the next request.
-                    control = result.ResponseControls?.Where(rc => rc.Id == Resources.StringTable.GetString2(39930)).FirstOrDefault();
-
                     var item = new BrowseModel();
                     LdapEntry entry = null;
 
@@ -456,9 +453,17 @@ namespace branoza.DirectoryBrowsing
                 // The running total of entries read across all pages.
                 offset += count;
 
-                // When the last response had no paging control, there is no cookie to continue
-                // with, so the loop stops.
-                isLastPage = control == null;
+                // The response control holding the next cookie comes with the final result. Its
+                // value is a sequence of the size estimate and the cookie, which feeds the next
+                // request. Without the control, or with an empty cookie, the loop stops.
+                control = result.ResponseControls?.Where(rc => rc.Id == Resources.StringTable.GetString2(39930)).FirstOrDefault();
+                if (control != null)
+                {
+                    var response = new System.Formats.Asn1.AsnReader(control.GetValue(), System.Formats.Asn1.AsnEncodingRules.BER).ReadSequence();
+                    response.ReadInteger();
+                    cookie = response.ReadOctetString();
+                }
+                isLastPage = control == null || cookie.Length == 0;
                 if (control != null)
                 {
                     DirectoryHelper.BytesToSid(control.GetValue());
@@ -521,9 +526,9 @@ namespace branoza.DirectoryBrowsing
                 user.Title = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText08());
                 user.SamAccountName = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText15());
                 user.DistinguishedName = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText26());
-                // Unlike the browse methods, a missing or empty userAccountControl is not guarded
-                // here before int.Parse.
-                string uacBits = DirectoryHelper.ToBinaryString(int.Parse(DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText34())));
+                // As in the browse methods, a missing userAccountControl gives an empty bit string.
+                string userAccountControl = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText34());
+                string uacBits = string.IsNullOrEmpty(userAccountControl) ? string.Empty : DirectoryHelper.ToBinaryString(int.Parse(userAccountControl));
                 bool isLocked = DirectoryHelper.IsMatchValue(DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText60()));
                 bool isEnabled = DirectoryHelper.HasFlagAtOffset2(uacBits);
                 user.AccountIsLockedUnlocked = ImageSource.FromFile(isLocked ? AppConfig.GetText44() : null);
@@ -621,9 +626,9 @@ namespace branoza.DirectoryBrowsing
                 computer.DNSHostName = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText64());
                 computer.DistinguishedName = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText26());
                 computer.SamAccountName = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText15());
-                // int.Parse throws if userAccountControl is missing or not numeric. Only
-                // LdapException is caught around Next, so the error leaves the method.
-                bool isEnabled = DirectoryHelper.HasFlagAtOffset2(DirectoryHelper.ToBinaryString(int.Parse(DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText34()))));
+                // A missing userAccountControl gives an empty bit string, as in the browse methods.
+                string userAccountControl = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText34());
+                bool isEnabled = DirectoryHelper.HasFlagAtOffset2(string.IsNullOrEmpty(userAccountControl) ? string.Empty : DirectoryHelper.ToBinaryString(int.Parse(userAccountControl)));
                 computer.AccountIsEnabledDisabled = ImageSource.FromFile(isEnabled ? AppConfig.GetText45() : AppConfig.GetText46());
                 break;
             }
