@@ -78,6 +78,36 @@ namespace branoza.Tests
             Phone.Do(app, "\"Login\"");
             Assert.IsType<MainPage>(app.MainPage);
             Assert.Equal("two", App.ProfileLoggedIn.Name);
+
+            // A view bound to the profile list shows the list once it is loaded.
+            var stored = new AddProfileViewModel();
+            var bound = new ListView { BindingContext = stored };
+            bound.SetBinding(ListView.ItemsSourceProperty, nameof(AddProfileViewModel.TheProfiles));
+            stored.getProfiles();
+            Assert.Same(stored.TheProfiles, bound.ItemsSource);
+
+            // With one profile allowed, the profiles past the first stay stored when the shown list is saved.
+            app = LoginPageWithProfiles();
+            Phone.Do(app, "\"Profiles\"");
+            App.isPurchased = "Yup";
+            Phone.Do(app, "\"Add Profile\"", "\"Name\" three", "\"Username\" " + Dc.Admin, "\"Host\" " + Dc.Host);
+            App.isPurchased = "Nope";
+            screen = Phone.Do(app, "\"Save\"");
+            Assert.DoesNotContain("(row) three", screen);
+            Phone.Do(app, Options(screen, "two"), "\"Move to Top\"");
+            stored.getProfiles();
+            Assert.Equal(new[] { "two", "three" }, stored.TheProfiles.Select(p => p.Name));
+
+            // A row follows its profile's name.
+            ((Views.Settings.ProfilePage)Phone.Top(app)).profileVM.TheProfiles[0].Name = "renamed";
+            screen = Phone.Do(app);
+            Assert.Contains("(row) renamed", screen);
+
+            // An edit whose profile is no longer stored says so.
+            Phone.Do(app, Options(screen, "renamed"), "\"Edit\"");
+            new AddProfileViewModel().saveProfiles();
+            Phone.Do(app, "\"Save Changes\"");
+            Assert.Contains("not edited", Assert.Single(Platform.Dialogs).Message);
         }
 
         /// <summary>Saves one profile for the DC through the profile pages and signs in with it.</summary>
@@ -122,6 +152,12 @@ namespace branoza.Tests
             Phone.Do(app, "\"Default Password\" Secret-2026", "\"(button) Save\"");
 
             var profiles = new AddProfileViewModel();
+            profiles.getProfiles();
+            Assert.Equal(saved, profiles.TheProfiles.Single().DefaultPassword);
+
+            // Once the signed-in profile is no longer stored under its name, nothing is saved.
+            App.ProfileLoggedIn.Name = "renamed";
+            Phone.Do(app, "\"Default Password\" Other-2026", "\"(button) Save\"");
             profiles.getProfiles();
             Assert.Equal(saved, profiles.TheProfiles.Single().DefaultPassword);
         }

@@ -2,7 +2,7 @@ using System.ComponentModel;
 
 namespace branoza.Models
 {
-    public class ProfileModel
+    public class ProfileModel : INotifyPropertyChanged
     {
         /// <summary>
         /// Starting with an empty delegate means raising the event never needs a null check, even

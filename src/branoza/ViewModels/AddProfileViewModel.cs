@@ -6,13 +6,14 @@ using Xamarin.Essentials;
 
 namespace branoza.ViewModels
 {
-    public class AddProfileViewModel
+    public class AddProfileViewModel : System.ComponentModel.INotifyPropertyChanged
     {
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged = delegate { };
 
         /// <summary>
         /// Async void, so callers cannot await it; TheProfiles can still be the empty list when
-        /// this returns. A missing key leaves the current list, and errors are swallowed.
+        /// this returns. A missing key leaves the current list, and errors are swallowed. A loaded
+        /// list is announced, so a view bound to TheProfiles shows it.
         /// </summary>
         public async void getProfiles()
         {
@@ -23,9 +24,7 @@ namespace branoza.ViewModels
                 if (props != null)
                 {
                     var profiles = JsonConvert.DeserializeObject<ObservableCollection<ProfileModel>>(props);
-                    // Sets the field, not TheProfiles, so no PropertyChanged is raised for the
-                    // loaded list.
-                    this.profiles = profiles;
+                    this.TheProfiles = profiles;
                 }                
             }
             catch (Exception)

@@ -24,7 +24,7 @@ namespace branoza.Views
             }
             else
             {
-                bool answer = await Application.Current.MainPage.DisplayAlert("Alert", "Are you sure, you want to disabled the account " + user.Name, "Cancel", "Ok");
+                bool answer = await Application.Current.MainPage.DisplayAlert("Alert", "Are you sure, you want to disabled the account " + user.Name, "Ok", "Cancel");
                 if (answer == true)
                 {
                     // Adding 2 expects the flag to be absent. Running this twice would add it
@@ -42,10 +42,9 @@ namespace branoza.Views
                     flag = false;
                 }
             }
-            // The single & means the directory write always runs, even when nothing changed and
-            // the value is written back as it stands. The notice only appears when the write
-            // succeeds and a change was made.
-            if (DirectoryHelper.ReplaceAttribute(AppConfig.GetText34(), viewModel.UserAccountControl, 2, user.DistinguishedName) & flag == true)
+            // The directory write runs only when a change was made. The notice only appears when
+            // the write succeeds.
+            if (flag == true && DirectoryHelper.ReplaceAttribute(AppConfig.GetText34(), viewModel.UserAccountControl, 2, user.DistinguishedName))
             {
                 await Application.Current.MainPage.DisplayAlert("", "Please set user password to enable the account again.", "Ok");
             }

@@ -103,6 +103,7 @@ namespace branoza.Views
 
         private void OnPasswordNeverExpiresToggled(object sender, ToggledEventArgs e)
         {
+            string previousUserAccountControl = viewModel.UserAccountControl;
             if (e.Value)
             {
                 // Adds to the stored value as a decimal string, so "512" becomes "66048".
@@ -114,11 +115,12 @@ namespace branoza.Views
             {
                 viewModel.UserAccountControl = (int.Parse(viewModel.UserAccountControl) - 65536).ToString();
             }
-            // On failure the view model already holds the changed value and the switch stays in
-            // its new position.
+            // On failure the view model gets the directory's value back; the switch stays in its
+            // new position.
             if (!DirectoryService.ModifyStringAttribute(AppConfig.GetText34(), viewModel.UserAccountControl, 2, user.DistinguishedName))
             {
                 ///Error
+                viewModel.UserAccountControl = previousUserAccountControl;
                 App.Current.MainPage.DisplayAlert(Constant.Data.showError, Constant.Data.ModifyAcountErrorMsg, Constant.Data.OKWord);
                 return;
             }

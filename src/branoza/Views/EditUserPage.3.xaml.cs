@@ -16,13 +16,8 @@ namespace branoza.Views {
             BuildLayout();
         }
         private async void Cancel_Clicked(object sender, EventArgs e) {
-            SetModelEmptyIfNull();
-            // The alert and the navigation back happen only when the update returns true;
-            // otherwise the page stays open.
-            if (ActiveDirectoryClient.DirectoryService.UpdateUser(viewModel)) {
-                await Application.Current.MainPage.DisplayAlert(StringTable.GetString2(13492), StringTable.GetString2(16944), StringTable.GetString2(11086));
-                await ((NavigableElement)this).Navigation.PopAsync();
-            }
+            // Discards the edits: the page closes without writing the form to the directory.
+            await ((NavigableElement)this).Navigation.PopAsync();
         }
     }
 }

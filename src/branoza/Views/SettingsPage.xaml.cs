@@ -233,9 +233,15 @@ namespace branoza.Views
 						AddProfileViewModel ViewModel = new AddProfileViewModel();
 						ViewModel.getProfiles();
 						// Replaces the stored entry whose Name matches the logged-in profile, then
-						// persists the whole list. If no name matches, FirstOrDefault yields null,
-						// IndexOf returns -1 and the indexer assignment throws.
-						ViewModel.TheProfiles[ViewModel.TheProfiles.IndexOf(ViewModel.TheProfiles.Where(p => p.Name == App.ProfileLoggedIn.Name).FirstOrDefault())] = setDefault;
+						// persists the whole list. If no name matches, nothing is saved and the
+						// user is told.
+						int index = ViewModel.TheProfiles.IndexOf(ViewModel.TheProfiles.Where(p => p.Name == App.ProfileLoggedIn.Name).FirstOrDefault());
+						if (index < 0)
+						{
+							Acr.UserDialogs.UserDialogs.Instance.Toast("The default password was not saved: your profile is no longer stored.");
+							return;
+						}
+						ViewModel.TheProfiles[index] = setDefault;
 						ViewModel.saveProfiles();
 
 						Acr.UserDialogs.UserDialogs.Instance.Toast("The default password for your profile is successfully saved.");

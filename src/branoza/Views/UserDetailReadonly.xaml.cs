@@ -72,32 +72,33 @@ namespace branoza.Views
             // A new collection is assigned and announced before any field of ud is read. If ud is
             // null, the throw comes after that, so MenuItems is left as an empty list.
             MenuItems = new ObservableCollection<UserDetailListList>();
-            // Groups are added in display order: name, then organization, then address. A null
-            // field on ud still becomes an entry, with a null Title.
+            // Groups are added in display order: name, then organization, then address. Each entry
+            // is labelled (Subtitle) with its field's name. A null field on ud still becomes an
+            // entry, with a null Title.
             MenuItems.Add(new UserDetailListList("NAME", new List<UserDetailList>() {
-                new UserDetailList() { Title = ud.FirstName , Subtitle = "branoza pvt ltd."},
-                new UserDetailList() { Title = ud.LastName , Subtitle = "branoza pvt ltd."},
-                new UserDetailList() { Title = ud.Initials , Subtitle = "branoza pvt ltd."},
-                new UserDetailList() { Title = ud.DisplayName, Subtitle = "Facebook, Inc"},
-                new UserDetailList() { Title = ud.Description, Subtitle = "Facebook, Inc"},
-                new UserDetailList() { Title = ud.Email, Subtitle = "Facebook, Inc"},
-                new UserDetailList() { Title = ud.Mobile, Subtitle = "Facebook, Inc"},
-                new UserDetailList() { Title = ud.Phone, Subtitle = "Facebook, Inc"}
+                new UserDetailList() { Title = ud.FirstName , Subtitle = "First Name"},
+                new UserDetailList() { Title = ud.LastName , Subtitle = "Last Name"},
+                new UserDetailList() { Title = ud.Initials , Subtitle = "Initials"},
+                new UserDetailList() { Title = ud.DisplayName, Subtitle = "Display Name"},
+                new UserDetailList() { Title = ud.Description, Subtitle = "Description"},
+                new UserDetailList() { Title = ud.Email, Subtitle = "Email"},
+                new UserDetailList() { Title = ud.Mobile, Subtitle = "Mobile"},
+                new UserDetailList() { Title = ud.Phone, Subtitle = "Phone"}
             }));
             MenuItems.Add(new UserDetailListList("ORGANIZATION", new List<UserDetailList>() {
-                new UserDetailList() { Title = ud.Title, Subtitle = "1st June 2016"},
-                new UserDetailList() { Title = ud.Department, Subtitle = "Facebook, Inc"},
-                new UserDetailList() { Title = ud.Company, Subtitle = "branoza"},
-                new UserDetailList() { Title = ud.Manager , Subtitle = "branoza"}
+                new UserDetailList() { Title = ud.Title, Subtitle = "Title"},
+                new UserDetailList() { Title = ud.Department, Subtitle = "Department"},
+                new UserDetailList() { Title = ud.Company, Subtitle = "Company"},
+                new UserDetailList() { Title = ud.Manager , Subtitle = "Manager"}
             }));
             MenuItems.Add(new UserDetailListList("ADDRESS", new List<UserDetailList>() {
-                new UserDetailList() { Title = ud.Office, Subtitle = "An iTunes Store purchase"},
-                new UserDetailList() { Title = ud.Street, Subtitle = "Starbucks"},
-                new UserDetailList() { Title = ud.POBox, Subtitle = "branoza"},
-                new UserDetailList() { Title = ud.City , Subtitle = "Starbucks"},
-                new UserDetailList() { Title = ud.State , Subtitle = "Starbucks"},
-                new UserDetailList() { Title = ud.Country , Subtitle = "Starbucks"},
-                new UserDetailList() { Title = ud.Zip , Subtitle = "Starbucks"}
+                new UserDetailList() { Title = ud.Office, Subtitle = "Office"},
+                new UserDetailList() { Title = ud.Street, Subtitle = "Street"},
+                new UserDetailList() { Title = ud.POBox, Subtitle = "P.O. Box"},
+                new UserDetailList() { Title = ud.City , Subtitle = "City"},
+                new UserDetailList() { Title = ud.State , Subtitle = "State"},
+                new UserDetailList() { Title = ud.Country , Subtitle = "Country"},
+                new UserDetailList() { Title = ud.Zip , Subtitle = "Zip"}
             }));
 
         }

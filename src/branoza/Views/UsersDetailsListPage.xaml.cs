@@ -128,7 +128,10 @@ namespace branoza.Views
                         break;
                 }
             }
-            catch { };
+            catch (Exception ex)
+            {
+                await Application.Current.MainPage.DisplayAlert("Error", ex.Message, "Ok");
+            }
         }
 
         private void UpdateUserDetails()
@@ -139,9 +142,9 @@ namespace branoza.Views
             detailList.setMenuItems(detail);
             listMenu = detailList.MenuItems;
             BindingContext = this;
-            // Sizes the list at 100 units per row plus one extra row, e.g. 7 rows give a height of
-            // 800.
-            lstView.HeightRequest = 100 * (listMenu.Count + 1);
+            // Sizes the list at 100 units per row of all groups plus one extra row, e.g. 7 rows
+            // give a height of 800.
+            lstView.HeightRequest = 100 * (listMenu.Sum(group => group.Count) + 1);
             lstView.ItemsSource = listMenu;
         }
 
@@ -162,10 +165,10 @@ namespace branoza.Views
                 userNameLabel.Text = detail.Name;
 
                 titleLabel.Text = detail.Title;
-                if (string.IsNullOrWhiteSpace(detail.Title)) { titleLabel.IsVisible = false; }
+                titleLabel.IsVisible = !string.IsNullOrWhiteSpace(detail.Title);
 
                 cnLabel.Text = detail.CanonicalName;
-                if (string.IsNullOrWhiteSpace(detail.CanonicalName)) { cnLabel.IsVisible = false; }
+                cnLabel.IsVisible = !string.IsNullOrWhiteSpace(detail.CanonicalName);
 
                 try
                 {
@@ -188,7 +191,7 @@ namespace branoza.Views
                 {  }
 
                 lockImg.Source = detail.AccountIsLockedUnlocked;
-                if (detail.AccountIsLockedUnlocked == null) { lockImg.IsVisible = true; };
+                lockImg.IsVisible = detail.AccountIsLockedUnlocked != null;
 
                 enableImg.Source = detail.AccountIsEnabledDisabled;
 

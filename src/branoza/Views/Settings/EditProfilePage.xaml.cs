@@ -166,9 +166,9 @@ namespace branoza.Views.Settings
                     // The toast only shows after the list has been saved.
                     UserDialogs.Instance.Toast("Profile has been edited");
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-
+                    await DisplayAlert("Error", "The profile was not edited: " + ex.Message, "Ok");
                 }
             }
         }

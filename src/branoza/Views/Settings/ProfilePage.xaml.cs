@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using System.Linq;
 using branoza.Models;
 using branoza.ViewModels;
@@ -12,6 +13,8 @@ namespace branoza.Views.Settings
     public partial class ProfilePage : ContentPage
     {
         public AddProfileViewModel profileVM;
+        // The stored profiles past the cap, not shown; a save writes them back after the shown ones.
+        List<ProfileModel> hiddenProfiles = new List<ProfileModel>();
 
         public ProfilePage()
         {
@@ -37,6 +40,7 @@ namespace branoza.Views.Settings
             if (App.isPurchased == "Yup") { i = 10; } else if (App.isPurchased == "Nope") { i = 1; }
             // Trims from the end, so the earliest profiles are kept; this runs on each appearance
             // and only changes the in-memory list.
+            hiddenProfiles = profileVM.TheProfiles.Skip(i).ToList();
             while (profileVM.TheProfiles.Count > i) { profileVM.TheProfiles.RemoveAt(profileVM.TheProfiles.Count - 1); }
         }
 
@@ -94,8 +98,12 @@ namespace branoza.Views.Settings
                     break;
             }
             // Saves after Delete, Move to Top, any unlisted choice such as a dismissed sheet, and
-            // when the edit page is pushed, before that page closes.
+            // when the edit page is pushed, before that page closes. The profiles trimmed from
+            // the list are saved with it, so they stay stored.
+            var shownProfiles = profileVM.TheProfiles;
+            profileVM.TheProfiles = new ObservableCollection<ProfileModel>(shownProfiles.Concat(hiddenProfiles));
             profileVM.saveProfiles();
+            profileVM.TheProfiles = shownProfiles;
         }
 
         void backButtonClicked(object sender, EventArgs e)
