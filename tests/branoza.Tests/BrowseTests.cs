@@ -26,6 +26,18 @@ namespace branoza.Tests
             Assert.Single(browse.BrowseData);
             Assert.Contains("No records found", Phone.Do(app, "\"(segments)\" Phone"));
             Assert.Contains("Search by phone", Phone.Do(app));
+
+            // A path label short of the last removes the levels between it and this page. The canonical
+            // names are read under a hidden attribute name; the test gives them.
+            var navigation = Phone.Top(app).Navigation;
+            foreach (var level in new[] { Name, Name + "/Inner" })
+                navigation.PushAsync(new Views.Browse.BrowsePage(new Models.Browse.BrowseModel { Name = level, DistinguishedName = ou, CanonicalName = "example.test/" + level }));
+            Platform.Settle(app);
+            var top = Phone.Top(app);
+            var depth = navigation.NavigationStack.Count;
+            Phone.Do(app, "\"(tap) " + Name + "\"");
+            Assert.Same(top, Phone.Top(app));
+            Assert.Equal(depth - 1, navigation.NavigationStack.Count);
             Dc.Remove(ou);
         }
 

@@ -1,6 +1,7 @@
 using ComputerMove;
 using ComputerSearch;
 using Host;
+using Xamarin.Forms;
 using Xunit;
 
 namespace branoza.Tests
@@ -41,6 +42,8 @@ namespace branoza.Tests
             var app = OpenComputer();
 
             Assert.Contains("Distinguished name | " + Dn, Phone.Do(app));
+            // The list inside the scroll view is as tall as its thirteen rows and a spare one.
+            Assert.Equal(1400, Phone.Top(app).FindByName<ListView>("lstView").HeightRequest);
             Assert.Contains("sAMAccountName | " + Name + "$", Phone.Do(app, "\"Attributes\""));
             Dc.Remove(Dn);
         }
@@ -55,6 +58,10 @@ namespace branoza.Tests
             // The attribute's name is a hidden string: the directory refuses the placeholder.
             Assert.Contains("(16)", Assert.Single(Platform.Dialogs).Message);
             Assert.Equal(new[] { "4096" }, Dc.Read(Dn, "userAccountControl"));
+            // Shown again, the switch takes the directory's state without writing it.
+            Platform.Answer(0);
+            Assert.Contains("(switch on)", Phone.Do(app, "\"Attributes\"", "\"Servers\""));
+            Assert.Empty(Platform.Dialogs);
             Dc.Remove(Dn);
         }
 

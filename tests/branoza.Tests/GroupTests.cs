@@ -2,6 +2,7 @@ using branoza.Models.Groups;
 using branoza.Views.Groups;
 using GroupSearch2;
 using Host;
+using Xamarin.Forms;
 using Xunit;
 
 namespace branoza.Tests
@@ -51,6 +52,8 @@ namespace branoza.Tests
             var app = OpenGroup();
 
             Assert.Contains("Members (0)", Phone.Do(app));
+            // The list inside the scroll view is as tall as its four rows and a spare one.
+            Assert.Equal(500, Phone.Top(app).FindByName<ListView>("lstView").HeightRequest);
             Assert.Contains("sAMAccountName | " + Name, Phone.Do(app, "\"Attributes\""));
             Dc.Remove(Dn);
         }
@@ -95,7 +98,14 @@ namespace branoza.Tests
 
             Assert.Contains("No members found", screen);
             Assert.Equal(open, screen.Contains("(toolbar) Add"));
-            if (open) Assert.Contains("No records found", Phone.Do(app, "\"Add\"", "\"Search\" " + Name));
+            if (open)
+            {
+                Assert.Contains("No records found", Phone.Do(app, "\"Add\"", "\"Search\" " + Name));
+                // An add that fails before it reaches the directory says so.
+                ((AddRemoveGroupPage)Phone.Top(app)).OnAdd(new Button(), EventArgs.Empty);
+                Platform.Settle(app);
+                Assert.Single(Platform.Dialogs);
+            }
             Dc.Remove(Dn);
         }
 

@@ -18,8 +18,8 @@ namespace branoza.Views
             if (e.Value == true)
             {
                 // The value must parse as an int, or this throws inside an async void handler.
-                // Subtracting 2 expects that flag to be present; the code never checks this.
-                viewModel.UserAccountControl = Convert.ToString(int.Parse(viewModel.UserAccountControl) - 2);
+                // The disabled bit 2 is cleared whatever its state.
+                viewModel.UserAccountControl = Convert.ToString(int.Parse(viewModel.UserAccountControl) & ~2);
                 flag = true;
             }
             else
@@ -27,9 +27,8 @@ namespace branoza.Views
                 bool answer = await Application.Current.MainPage.DisplayAlert("Alert", "Are you sure, you want to disabled the account " + user.Name, "Ok", "Cancel");
                 if (answer == true)
                 {
-                    // Adding 2 expects the flag to be absent. Running this twice would add it
-                    // again.
-                    viewModel.UserAccountControl = Convert.ToString(int.Parse(viewModel.UserAccountControl) + 2);
+                    // The disabled bit 2 is set whatever its state.
+                    viewModel.UserAccountControl = Convert.ToString(int.Parse(viewModel.UserAccountControl) | 2);
                     flag = true;
                 }
                 else

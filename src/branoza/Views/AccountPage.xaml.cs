@@ -106,14 +106,14 @@ namespace branoza.Views
             string previousUserAccountControl = viewModel.UserAccountControl;
             if (e.Value)
             {
-                // Adds to the stored value as a decimal string, so "512" becomes "66048".
-                // int.Parse throws if the value is not an integer. The bit is not checked first,
-                // so this relies on the switch matching the loaded state.
-                viewModel.UserAccountControl = (int.Parse(viewModel.UserAccountControl) + 65536).ToString();
+                // Sets the bit 65536 in the stored value as a decimal string, so "512" becomes
+                // "66048"; off clears it, whatever its state. int.Parse throws if the value is not
+                // an integer.
+                viewModel.UserAccountControl = (int.Parse(viewModel.UserAccountControl) | 65536).ToString();
             }
             else
             {
-                viewModel.UserAccountControl = (int.Parse(viewModel.UserAccountControl) - 65536).ToString();
+                viewModel.UserAccountControl = (int.Parse(viewModel.UserAccountControl) & ~65536).ToString();
             }
             // On failure the view model gets the directory's value back; the switch stays in its
             // new position.

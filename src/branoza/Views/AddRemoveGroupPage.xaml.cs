@@ -78,8 +78,10 @@ namespace branoza.Views
 
                 tempItem = null;
             }
-            catch (Exception)
-            { }
+            catch (Exception ex)
+            {
+                await Application.Current.MainPage.DisplayAlert(GetString2(11024), ex.Message, GetString2(11086));
+            }
         }
 
         public async void OnAdd(object sender, EventArgs e)
@@ -100,8 +102,10 @@ namespace branoza.Views
                     await Application.Current.MainPage.DisplayAlert(GetString2(11024), GetString2(11054), GetString2(11086));
                 }
             }
-            catch (Exception)
-            { }
+            catch (Exception ex)
+            {
+                await Application.Current.MainPage.DisplayAlert(GetString2(11024), ex.Message, GetString2(11086));
+            }
         }
 
         private void barSearch_TextChanged(System.Object sender, System.EventArgs e)

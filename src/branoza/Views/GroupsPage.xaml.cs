@@ -91,8 +91,9 @@ namespace branoza.Views
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                await Application.Current.MainPage.DisplayAlert("Error", ex.Message, "OK");
             }
         }
 
@@ -126,8 +127,9 @@ namespace branoza.Views
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                await Application.Current.MainPage.DisplayAlert("Error", ex.Message, "OK");
             }
         }
         #endregion

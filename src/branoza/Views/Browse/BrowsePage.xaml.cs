@@ -162,7 +162,7 @@ namespace branoza.Views.Browse
             });
         }
 
-        private void OnLabelClicked(object sender, EventArgs e)
+        private async void OnLabelClicked(object sender, EventArgs e)
         {
             try
             {
@@ -176,15 +176,15 @@ namespace branoza.Views.Browse
                     // tapping label 1 removes 2 pages and leaves label 1's page beneath this one.
                     for (int i = viewModel.Path.Count - 1 - index; i > 0; i--)
                     {
-                        // Each pass removes the page i places from the top, deepest first, so the
-                        // indexes still to come do not move.
-                        Navigation.RemovePage(Navigation.NavigationStack[Navigation.NavigationStack.Count - i]);
+                        // Each pass removes the page i places under the top, deepest first; the
+                        // stack shrinks as i falls, so the next pass finds the next page up there.
+                        Navigation.RemovePage(Navigation.NavigationStack[Navigation.NavigationStack.Count - 1 - i]);
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
 

@@ -66,15 +66,14 @@ namespace branoza.Views.Computers
         {
             string newValue = string.Empty;
 
-            // Value 2 in userAccountControl is the account-disabled bit. Enabling subtracts it and
-            // disabling adds it, for example 4096 becomes 4098. This assumes the bit's current
-            // state is the opposite of the new switch value.
+            // Value 2 in userAccountControl is the account-disabled bit. Enabling clears it and
+            // disabling sets it, whatever its current state, for example 4096 becomes 4098.
             if (e.Value == true) {
                 // Enable
-                newValue = (int.Parse(viewModel.Detail.UserAccountControl) - 2).ToString();
+                newValue = (int.Parse(viewModel.Detail.UserAccountControl) & ~2).ToString();
             } else {
                 // Disable
-                newValue = (int.Parse(viewModel.Detail.UserAccountControl) + 2).ToString();
+                newValue = (int.Parse(viewModel.Detail.UserAccountControl) | 2).ToString();
             }
 
             if (DirectoryHelper.ReplaceAttribute(AppConfig.GetText34(), newValue, 2, viewModel.Detail.DistinguishedName)) {
@@ -92,7 +91,7 @@ namespace branoza.Views.Computers
                 if (DirectoryService.Delete(viewModel.Detail.DistinguishedName)) {
                     await Application.Current.MainPage.Navigation.PopAsync(true);
                 } else {
-                    await Application.Current.MainPage.DisplayAlert("Computer Deleted", "The computer has been deleted", "Ok Great!");
+                    await Application.Current.MainPage.DisplayAlert("Delete Computer", "The computer was not deleted", "Ok");
                 }
             }
         }

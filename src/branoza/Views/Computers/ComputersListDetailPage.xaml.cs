@@ -53,12 +53,13 @@ namespace branoza.Views.Computers
             base.OnAppearing();
             NavigationPage.SetHasNavigationBar(this, false);
             tabpage.ShowHideNavigatioPage(true);
+            changeActiveDirectory = true;
             inAccount.Toggled -= AccountIsEnableOrDisable;
             var t = LdapComputerService.GetComputerDetails(computer.SamAccountName);
             viewModel.Detail = t;
             // The switch handler is detached while the state is read so that setting IsToggled
-            // below is not taken as a user change; changeActiveDirectory stays true until the end
-            // of OnAppearing for the same reason.
+            // below is not taken as a user change; changeActiveDirectory is true from the start to
+            // the end of OnAppearing, on every appearance, for the same reason.
             viewModel.IsEnabled = DirectoryHelper.HasFlagAtOffset2(viewModel.Detail.UserAccountControlBinary);
             inAccount.Toggled += AccountIsEnableOrDisable;            
             imgIcon.Source = t.ComputerTypeImage;
@@ -85,9 +86,9 @@ namespace branoza.Views.Computers
             Menu.setMenuItems(param);
             listMenu = Menu.MenuItems;
             BindingContext = this;
-            // Gives each menu entry a fixed 100 units, plus one more for the footer, because the
-            // list sits inside a ScrollView; 5 entries give a height of 600.
-            lstView.HeightRequest = (100) * (listMenu.Count + 1);
+            // Gives each row of all sections a fixed 100 units, plus one more for the footer,
+            // because the list sits inside a ScrollView; 5 rows give a height of 600.
+            lstView.HeightRequest = (100) * (listMenu.Sum(section => section.Count) + 1);
             lstView.ItemsSource = listMenu;            
         }
 
@@ -119,14 +120,13 @@ namespace branoza.Views.Computers
             string accountIsAble = string.Empty;
             if (e.Value)
             {
-                // Enabling clears the value 2 from UserAccountControl by subtraction and disabling
-                // adds it, so the result is only right when the current value matches the switch
-                // state; e.g. 4098 becomes 4096 when enabled.
-                accountIsAble = (int.Parse(viewModel.Detail.UserAccountControl) - 2).ToString();
+                // Enabling clears the bit 2 of UserAccountControl and disabling sets it, whatever
+                // its state; e.g. 4098 becomes 4096 when enabled.
+                accountIsAble = (int.Parse(viewModel.Detail.UserAccountControl) & ~2).ToString();
             }
             else
             {
-                accountIsAble = (int.Parse(viewModel.Detail.UserAccountControl) + 2).ToString();
+                accountIsAble = (int.Parse(viewModel.Detail.UserAccountControl) | 2).ToString();
             }
             // The stored UserAccountControl is updated only after the directory accepts the
             // change; on failure the switch keeps its new position with no message.
@@ -183,8 +183,9 @@ namespace branoza.Views.Computers
                 }
                
             }
-            catch
+            catch (Exception ex)
             {
+                await Application.Current.MainPage.DisplayAlert("Error", ex.Message, "OK");
             }
         }
     }

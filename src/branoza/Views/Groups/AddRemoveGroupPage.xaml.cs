@@ -77,9 +77,10 @@ namespace branoza.Views.Groups
                 }
             }
             // Any exception, including a null button or item from a failed cast, is caught and
-            // dropped, so a failure shows no message.
+            // its message shown.
             item = null;
         } catch (Exception exe) {
+                await App.Current.MainPage.DisplayAlert(AppResources.Error, exe.Message, "OK");
             }
 		}
 
@@ -99,6 +100,7 @@ namespace branoza.Views.Groups
                 await App.Current.MainPage.DisplayAlert(AppResources.Error, AppResources.PleaseTryAgain, "OK");
             }
             } catch (Exception exe) {
+                await App.Current.MainPage.DisplayAlert(AppResources.Error, exe.Message, "OK");
             }
 
         }

@@ -89,8 +89,8 @@ namespace branoza.Views.Groups
             BindingContext = this;
 
             // The list sits inside a ScrollView, so it is given an explicit height of 100 per row
-            // plus one spare row; three groups give 400.
-            lstView.HeightRequest = 100 * (listMenu.Count + 1);
+            // of all sections plus one spare row; four rows give 500.
+            lstView.HeightRequest = 100 * (listMenu.Sum(section => section.Count) + 1);
             lstView.ItemsSource = listMenu;
         }
 
@@ -145,7 +145,10 @@ namespace branoza.Views.Groups
                     await Navigation.PushAsync(new MoveGroupPage(_group, _tabPage));
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                await Application.Current.MainPage.DisplayAlert("Error", ex.Message, "OK");
+            }
         }
     }
 }

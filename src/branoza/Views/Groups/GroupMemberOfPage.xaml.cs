@@ -95,6 +95,7 @@ namespace branoza.Views.Groups
             }
             catch (Exception ex) 
             {
+                await Application.Current.MainPage.DisplayAlert("Error", ex.Message, "Ok");
             }
 
         }
@@ -131,6 +132,7 @@ namespace branoza.Views.Groups
             }
             catch(Exception ex) 
             {
+                await Application.Current.MainPage.DisplayAlert("Error", ex.Message, "Ok");
             }
         }
     }

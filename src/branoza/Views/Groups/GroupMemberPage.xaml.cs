@@ -86,8 +86,9 @@ namespace branoza.Views.Groups
                 }
                 groupMember = null;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                await Application.Current.MainPage.DisplayAlert("ERROR", ex.Message, "OK");
             }
         }
 
@@ -124,8 +125,9 @@ namespace branoza.Views.Groups
                     groupMember = null;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                await Application.Current.MainPage.DisplayAlert("ERROR", ex.Message, "OK");
             }
         }
     }

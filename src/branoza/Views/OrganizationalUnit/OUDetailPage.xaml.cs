@@ -96,7 +96,10 @@ namespace branoza.Views.OrganizationalUnit
                         break;
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                await Application.Current.MainPage.DisplayAlert("Error", ex.Message, "OK");
+            }
         }
     }
 }
