@@ -154,10 +154,9 @@ namespace AdReports
         }
         public static List<UserReportModel> GetUsersWithPasswordExpiringThisWeek()
         {
-            // pwdProperties bit 1 requires password complexity. The domain object is searched with
-            // ScopeBase, so it is found only if the base DN is the domain head itself and that bit
-            // is set.
-            string filterDate = "(&(objectClass=domain)(pwdProperties:1.2.840.113556.1.4.803:=1))";
+            // The domain object is searched with ScopeBase, so it is found only if the base DN is
+            // the domain head itself, whatever its password complexity setting.
+            string filterDate = "(objectClass=domain)";
             string[] attrsDate = { "maxPwdAge" };
             ILdapSearchResults searchResultsDate = App.Connection.Search(App.LoginViewModel.BaseSchema, LdapConnection.ScopeBase, filterDate, attrsDate, false, new LdapSearchConstraints { ReferralFollowing = false });
             // maxPwdAge is a negative count of 100 ns ticks. Dividing by 600,000,000 gives minutes
@@ -210,9 +209,9 @@ namespace AdReports
         }
         public static List<UserReportModel> GetUsersWithParsedLastLogon()
         {
-            // Same maxPwdAge lookup as in the expiring-this-week report. It needs the same base DN
-            // and the same complexity bit.
-            string filterDate = "(&(objectClass=domain)(pwdProperties:1.2.840.113556.1.4.803:=1))";
+            // Same maxPwdAge lookup as in the expiring-this-week report. It needs the same base
+            // DN.
+            string filterDate = "(objectClass=domain)";
             string[] attrsDate = { "maxPwdAge" };
             ILdapSearchResults searchResultsDate = App.Connection.Search(App.LoginViewModel.BaseSchema, LdapConnection.ScopeBase, filterDate, attrsDate, false, new LdapSearchConstraints { ReferralFollowing = false });
             // This value is reused below to add the maximum age to each pwdLastSet value.
@@ -266,7 +265,7 @@ namespace AdReports
         }
         public static List<UserReportModel> GetUsersWithLastLogonFiletime()
         {
-            string filterDate = "(&(objectClass=domain)(pwdProperties:1.2.840.113556.1.4.803:=1))";
+            string filterDate = "(objectClass=domain)";
             string[] attrsDate = { "maxPwdAge" };
             ILdapSearchResults searchResultsDate = App.Connection.Search(App.LoginViewModel.BaseSchema, LdapConnection.ScopeBase, filterDate, attrsDate, false, new LdapSearchConstraints { ReferralFollowing = false });
             // maxPwdAge is read here, but the filter and the rows below never use it. A failed
@@ -405,7 +404,7 @@ namespace AdReports
             thirtyDaysDT = thirtyDaysDT.ToUniversalTime();
             string thirtyDaysStr = thirtyDaysDT.ToString("yyyyMMddHHmmss.fZ");
 
-            string filter = "(whenModified>=" + thirtyDaysStr.ToString() + ")";
+            string filter = "(whenChanged>=" + thirtyDaysStr.ToString() + ")";
 
 
             List<UserReportModel> Data = new List<UserReportModel>();
@@ -443,11 +442,10 @@ namespace AdReports
         {
             DateTime thirtyDaysDT = DateTime.Today.AddDays(-7);
             thirtyDaysDT = thirtyDaysDT.ToUniversalTime();
-            string thirtyDaysStr = thirtyDaysDT.ToString("yyyyMMddHHmmss.fZ");
 
-            // A GeneralizedTime string is compared here with badPasswordTime. The same shape of
-            // comparison appears in the lastLogon and accountExpires reports below.
-            string filter = "(badPasswordTime>=" + thirtyDaysStr.ToString() + ")";
+            // badPasswordTime holds a FILETIME count, so it is compared with one. The same shape
+            // of comparison appears in the lastLogon and accountExpires reports below.
+            string filter = "(badPasswordTime>=" + thirtyDaysDT.ToFileTimeUtc().ToString() + ")";
 
 
             List<UserReportModel> Data = new List<UserReportModel>();
@@ -471,7 +469,7 @@ namespace AdReports
 
                 ReportListLockedModel newDTM = new ReportListLockedModel();
                 newDTM.Name = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText63());
-                newDTM.SAMAccountName = ParseLdapDateOrRaw(DirectoryHelper.GetAttributeString(attributeSet, "badPasswordTime"));
+                newDTM.SAMAccountName = FormatFileTimeOrRaw(DirectoryHelper.GetAttributeString(attributeSet, "badPasswordTime"));
                 newDTM.NameData = newDTM.Name;
                 newDTM.SAMAccountNameData = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText15());
                 Data.Add(newDTM);
@@ -483,9 +481,8 @@ namespace AdReports
         {
             DateTime thirtyDaysDT = DateTime.Today.AddDays(-7);
             thirtyDaysDT = thirtyDaysDT.ToUniversalTime();
-            string thirtyDaysStr = thirtyDaysDT.ToString("yyyyMMddHHmmss.fZ");
 
-            string filter = "(lastLogon>=" + thirtyDaysStr.ToString() + ")";
+            string filter = "(lastLogon>=" + thirtyDaysDT.ToFileTimeUtc().ToString() + ")";
 
 
             List<UserReportModel> Data = new List<UserReportModel>();
@@ -509,7 +506,7 @@ namespace AdReports
 
                 ReportListLockedModel newDTM = new ReportListLockedModel();
                 newDTM.Name = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText63());
-                newDTM.SAMAccountName = ParseLdapDateOrRaw(DirectoryHelper.GetAttributeString(attributeSet, "lastLogon"));
+                newDTM.SAMAccountName = FormatFileTimeOrRaw(DirectoryHelper.GetAttributeString(attributeSet, "lastLogon"));
                 newDTM.NameData = newDTM.Name;
                 newDTM.SAMAccountNameData = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText15());
                 Data.Add(newDTM);
@@ -545,7 +542,7 @@ namespace AdReports
 
                 ReportListLockedModel newDTM = new ReportListLockedModel();
                 newDTM.Name = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText63());
-                newDTM.SAMAccountName = ParseLdapDateOrRaw(DirectoryHelper.GetAttributeString(attributeSet, "lastLogon"));
+                newDTM.SAMAccountName = FormatFileTimeOrRaw(DirectoryHelper.GetAttributeString(attributeSet, "lastLogon"));
                 newDTM.NameData = newDTM.Name;
                 newDTM.SAMAccountNameData = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText15());
                 Data.Add(newDTM);
@@ -559,9 +556,8 @@ namespace AdReports
         {
             DateTime thirtyDaysDT = DateTime.Today.AddDays(-7);
             thirtyDaysDT = thirtyDaysDT.ToUniversalTime();
-            string thirtyDaysStr = thirtyDaysDT.ToString("yyyyMMddHHmmss.fZ");
 
-            string filter = "(accountExpires>=" + thirtyDaysStr.ToString() + ")";
+            string filter = "(accountExpires>=" + thirtyDaysDT.ToFileTimeUtc().ToString() + ")";
 
 
             List<UserReportModel> Data = new List<UserReportModel>();
@@ -585,7 +581,7 @@ namespace AdReports
 
                 ReportListLockedModel newDTM = new ReportListLockedModel();
                 newDTM.Name = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText63());
-                newDTM.SAMAccountName = ParseLdapDateOrRaw(DirectoryHelper.GetAttributeString(attributeSet, "badPasswordTime"));
+                newDTM.SAMAccountName = FormatFileTimeOrRaw(DirectoryHelper.GetAttributeString(attributeSet, "badPasswordTime"));
                 newDTM.NameData = newDTM.Name;
                 newDTM.SAMAccountNameData = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText15());
                 Data.Add(newDTM);
@@ -918,10 +914,9 @@ namespace AdReports
                 newDTM.rep_field4 = "Locked out time : " + attr2DT;
                 // whenCreated is shown raw and not passed through ParseLdapDateOrRaw.
                 newDTM.rep_field5 = "Created : " + DirectoryHelper.GetAttributeString(attributeSet, "whenCreated");
-                // The label and the attribute read are different. Go by the attribute when
-                // changing either one.
-                newDTM.rep_field6 = "Password last set : " + ParseLdapDateOrRaw(DirectoryHelper.GetAttributeString(attributeSet, "lastLogon"));
-                newDTM.rep_field7 = "Password expires : " + ParseLdapDateOrRaw(DirectoryHelper.GetAttributeString(attributeSet, "badPasswordTime"));
+                // Both hold FILETIME counts.
+                newDTM.rep_field6 = "Last logon : " + FormatFileTimeOrRaw(DirectoryHelper.GetAttributeString(attributeSet, "lastLogon"));
+                newDTM.rep_field7 = "Last bad password : " + FormatFileTimeOrRaw(DirectoryHelper.GetAttributeString(attributeSet, "badPasswordTime"));
                 Data.Add(newDTM);
             }
 
@@ -936,7 +931,7 @@ namespace AdReports
             string filter1 = "(samAccountName=*)";
             string filter2 = "(&(objectClass=colpmputer))";
             string filter3 = "(objectClass=user)";
-            string filter4 = "(administratorsobject)";
+            string filter4 = "(cn=Administrators)";
 
 
             List<UserReportModel> Data = new List<UserReportModel>();
@@ -1156,9 +1151,8 @@ namespace AdReports
             string[] attrs = { "trustDirection", "securityIdentifier", "trustPartner", AppConfig.GetText63() };
 
 
-            // ScopeBase tests only the base object itself, so trustedDomain entries under it are
-            // not searched.
-            ILdapSearchResults searchResults = App.Connection.Search(App.LoginViewModel.BaseSchema, LdapConnection.ScopeBase, filter, attrs, false, new LdapSearchConstraints { ReferralFollowing = false });
+            // ScopeSub searches the trustedDomain entries under the base.
+            ILdapSearchResults searchResults = App.Connection.Search(App.LoginViewModel.BaseSchema, LdapConnection.ScopeSub, filter, attrs, false, new LdapSearchConstraints { ReferralFollowing = false });
 
             while (searchResults.HasMore())
             {
@@ -1183,16 +1177,13 @@ namespace AdReports
                 }
                 else
                 {
-                    // The raw value is divided by -600,000,000, which turns negative 100 ns ticks
-                    // into minutes. For example, -6000000000 becomes 10. A value that is not a
-                    // number throws FormatException, which nothing here catches.
-                    newDTM.rep_field2 = "SID Filtering : " + ((double.Parse(DirectoryHelper.GetAttributeString(attributeSet, "securityIdentifier")) / (-600000000.0))).ToString();
+                    // The value is a binary SID, shown in its S-1-5-... form.
+                    newDTM.rep_field2 = "SID Filtering : " + DirectoryHelper.BytesToSid(DirectoryHelper.GetAttributeBytes(attributeSet, "securityIdentifier"));
                 }
 
                 newDTM.rep_field3 = "Trust Direction : " + DirectoryHelper.GetAttributeString(attributeSet, "trustDirection");
-                // Uses the same division to minutes. A trustPartner value that is not numeric
-                // throws here and ends the report.
-                newDTM.rep_field4 = "Trust Partner : " + (double.Parse(DirectoryHelper.GetAttributeString(attributeSet, "trustPartner")) / (-600000000.0)).ToString();
+                // The partner is the trusted domain's name.
+                newDTM.rep_field4 = "Trust Partner : " + DirectoryHelper.GetAttributeString(attributeSet, "trustPartner");
                 Data.Add(newDTM);
             }
 
@@ -1206,7 +1197,7 @@ namespace AdReports
             string[] attrs = { "whenCreated", "whenChanged", "trustType", "trustAttributes", AppConfig.GetText63() };
 
 
-            ILdapSearchResults searchResults = App.Connection.Search(App.LoginViewModel.BaseSchema, LdapConnection.ScopeBase, filter, attrs, false, new LdapSearchConstraints { ReferralFollowing = false });
+            ILdapSearchResults searchResults = App.Connection.Search(App.LoginViewModel.BaseSchema, LdapConnection.ScopeSub, filter, attrs, false, new LdapSearchConstraints { ReferralFollowing = false });
 
             while (searchResults.HasMore())
             {
@@ -1226,11 +1217,9 @@ namespace AdReports
                 newDTM.Name = "Display Name : " + DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText63());
 
                 newDTM.rep_field2 = "Trust Attributes : " + DirectoryHelper.GetAttributeString(attributeSet, "trustAttributes");
-                // Dividing by -864,000,000,000 turns negative 100 ns ticks into days. For example,
-                // -1728000000000 becomes 2. Any value that double.Parse cannot read throws and
-                // ends the report.
-                newDTM.rep_field3 = "Creation Date    : " + (double.Parse(DirectoryHelper.GetAttributeString(attributeSet, "whenCreated")) / (-864000000000.0)).ToString();
-                newDTM.rep_field4 = "Modified Date    : " + (double.Parse(DirectoryHelper.GetAttributeString(attributeSet, "whenChanged")) / (-864000000000.0)).ToString();
+                // Both are GeneralizedTime text.
+                newDTM.rep_field3 = "Creation Date    : " + ParseLdapDateOrRaw(DirectoryHelper.GetAttributeString(attributeSet, "whenCreated"));
+                newDTM.rep_field4 = "Modified Date    : " + ParseLdapDateOrRaw(DirectoryHelper.GetAttributeString(attributeSet, "whenChanged"));
                 newDTM.rep_field5 = "Trust Type       : " + DirectoryHelper.GetAttributeString(attributeSet, "trustType");
 
 

@@ -215,31 +215,62 @@ namespace branoza.Tests
             if (oneOf != null) Assert.Contains(reports, r => r.SubType == oneOf);
         }
 
+        /// <summary>Opens the report of that SubType over the report list, as a tap does, and returns the count it shows.</summary>
+        static int RunReport(App app, Page list, string subType)
+        {
+            // The report lists are bound through a hidden property path, so the report a tap would open is opened here.
+            var report = new[] { "userReportList", "groupReportList" }.SelectMany(new ReportListViewModel().FilterReports).Single(r => r.SubType == subType);
+            list.Navigation.PushAsync(new Views.Reports.UserReportPage(report));
+            Platform.Refresh(app);
+            // The query runs off the main thread: the page has appeared and still loads.
+            Assert.True(Acr.UserDialogs.UserDialogs.Instance.IsLoading);
+            Platform.Settle(app);
+            Assert.False(Acr.UserDialogs.UserDialogs.Instance.IsLoading);
+            return int.Parse(System.Text.RegularExpressions.Regex.Match(Phone.Do(app), @"(\d+) results").Groups[1].Value);
+        }
+
         [Theory]
-        [InlineData("neverLoggedOn", "objectClass=computer", "userAccountControl=4098")]
-        [InlineData("notLoggedOnInThePast180Days", "objectClass=user", "userAccountControl=544")]
-        [InlineData("passwordsExpired", "objectClass=computer", "lastLogonTimestamp=200000000000000000")]
-        public void AReportRunsItsQueryAgainstTheDirectory(string subType, params string[] attributes)
+        [InlineData("neverLoggedOn", 1, "objectClass=computer", "userAccountControl=4098")]
+        [InlineData("notLoggedOnInThePast180Days", 1, "objectClass=user", "userAccountControl=544")]
+        [InlineData("passwordsExpired", 1, "objectClass=computer", "lastLogonTimestamp=200000000000000000")]
+        [InlineData("passwordExpiryInNextTwoWeeks", 1, "objectClass=computer")]
+        [InlineData("inactiveUsers", 1, "objectClass=computer", "lastLogon=200000000000000000")]
+        [InlineData("inactiveUsers", 0, "objectClass=computer", "lastLogon=100000000000000000")]
+        [InlineData("disabledAccounts", 1, "objectClass=computer", "badPasswordTime=200000000000000000")]
+        [InlineData("disabledAccounts", 0, "objectClass=computer", "badPasswordTime=100000000000000000")]
+        public void AReportRunsItsQueryAgainstTheDirectory(string subType, int listed, params string[] attributes)
         {
             var app = Phone.SignedIn();
             var dn = "CN=Rep" + Environment.ProcessId + ",CN=Computers," + Dc.BaseDn;
             Dc.Remove(dn);
-            // The report lists are bound through a hidden property path, so the report a tap would open is opened here.
-            var report = new ReportListViewModel().FilterReports("userReportList").Single(r => r.SubType == subType);
             Phone.Do(app, "\"Reports\"");
             var list = Phone.Top(app);
-            int Run()
-            {
-                list.Navigation.PushAsync(new Views.Reports.UserReportPage(report));
-                Platform.Settle(app);
-                return int.Parse(System.Text.RegularExpressions.Regex.Match(Phone.Do(app), @"(\d+) results").Groups[1].Value);
-            }
 
-            var before = Run();
+            var before = RunReport(app, list, subType);
             Dc.Add(dn, attributes);
 
-            Assert.Equal(before + 1, Run());
+            Assert.Equal(before + listed, RunReport(app, list, subType));
             Dc.Remove(dn);
+        }
+
+        [Fact]
+        public void TheTimingReportAndThePasswordAgeReportsOfADomainWithoutComplexityShowTheirRows()
+        {
+            var app = Phone.SignedIn();
+            Phone.Do(app, "\"Reports\"");
+            var list = Phone.Top(app);
+
+            Assert.Equal(1, RunReport(app, list, "groupsWithContacts"));
+            var complexity = Dc.Read(Dc.BaseDn, "pwdProperties").Single();
+            App.Connection.Modify(Dc.BaseDn, new Novell.Directory.Ldap.LdapModification(2, new Novell.Directory.Ldap.LdapAttribute("pwdProperties", "0")));
+            try
+            {
+                RunReport(app, list, "passwordsThatNeverExpire");
+            }
+            finally
+            {
+                App.Connection.Modify(Dc.BaseDn, new Novell.Directory.Ldap.LdapModification(2, new Novell.Directory.Ldap.LdapAttribute("pwdProperties", complexity)));
+            }
         }
     }
 }

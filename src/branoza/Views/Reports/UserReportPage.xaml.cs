@@ -47,9 +47,10 @@ namespace branoza.Views.Reports
         }
         /// <summary>
         /// This runs every time the page appears, including on return from a detail page, so the
-        /// chosen report is queried again and the list is rebuilt each time.
+        /// chosen report is queried again and the list is rebuilt each time. The query runs off the
+        /// main thread, so the page and its loading indicator stay drawn meanwhile.
         /// </summary>
-        protected override  void OnAppearing()
+        protected override async void OnAppearing()
         {
             base.OnAppearing();
             // A fresh, empty item replaces the previous selection, so tapping the same entry again
@@ -65,7 +66,7 @@ namespace branoza.Views.Reports
             // whose string equals SubType assigns the list and hides the loading dialog.
             if (_report.SubType == "lockedUsers")
             {
-                _viewModel.ReportList = LdapReportQueries.GetAllUserReports();
+                _viewModel.ReportList = await Task.Run(() => LdapReportQueries.GetAllUserReports());
 
                 // A null list and a list with zero entries both count as having no records, which
                 // makes the "No records found." panel visible.
@@ -75,7 +76,7 @@ namespace branoza.Views.Reports
 
             if (_report.SubType == "passwordsThatNeverExpire")
             {
-                _viewModel.ReportList = LdapReportQueries.GetUsersWithPasswordExpiringThisWeek();
+                _viewModel.ReportList = await Task.Run(() => LdapReportQueries.GetUsersWithPasswordExpiringThisWeek());
 
                 _viewModel.HasNoRecords = _viewModel.ReportList == null || _viewModel.ReportList.Count == 0 ? true : false;
                 UserDialogs.Instance.HideLoading();
@@ -83,7 +84,7 @@ namespace branoza.Views.Reports
 
             if (_report.SubType == "notLoggedOnInThePast30Days")
             {
-                _viewModel.ReportList = LdapReportQueries.GetUsersWithParsedLastLogon();
+                _viewModel.ReportList = await Task.Run(() => LdapReportQueries.GetUsersWithParsedLastLogon());
 
                 _viewModel.HasNoRecords = _viewModel.ReportList == null || _viewModel.ReportList.Count == 0 ? true : false;
                 UserDialogs.Instance.HideLoading();
@@ -91,7 +92,7 @@ namespace branoza.Views.Reports
 
             if (_report.SubType == "notLoggedOnInThePast180Days")
             {
-                _viewModel.ReportList = LdapReportQueries.GetUsersWithLastLogonFiletime();
+                _viewModel.ReportList = await Task.Run(() => LdapReportQueries.GetUsersWithLastLogonFiletime());
 
                 _viewModel.HasNoRecords = _viewModel.ReportList == null || _viewModel.ReportList.Count == 0 ? true : false;
                 UserDialogs.Instance.HideLoading();
@@ -99,7 +100,7 @@ namespace branoza.Views.Reports
 
             if (_report.SubType == "neverLoggedOn")
             {
-                _viewModel.ReportList = LdapReportQueries.GetUserReportsByName();
+                _viewModel.ReportList = await Task.Run(() => LdapReportQueries.GetUserReportsByName());
 
                 _viewModel.HasNoRecords = _viewModel.ReportList == null || _viewModel.ReportList.Count == 0 ? true : false;
                 UserDialogs.Instance.HideLoading();
@@ -107,7 +108,7 @@ namespace branoza.Views.Reports
 
             if (_report.SubType == "passwordsExpired")
             {
-                _viewModel.ReportList = LdapReportQueries.GetUsersActiveWithin30Days();
+                _viewModel.ReportList = await Task.Run(() => LdapReportQueries.GetUsersActiveWithin30Days());
 
                 _viewModel.HasNoRecords = _viewModel.ReportList == null || _viewModel.ReportList.Count == 0 ? true : false;
                 UserDialogs.Instance.HideLoading();
@@ -115,7 +116,7 @@ namespace branoza.Views.Reports
 
             if (_report.SubType == "passwordExpiryInNextWeek")
             {
-                _viewModel.ReportList = LdapReportQueries.GetUsersModifiedInLastWeek();
+                _viewModel.ReportList = await Task.Run(() => LdapReportQueries.GetUsersModifiedInLastWeek());
 
                 _viewModel.HasNoRecords = _viewModel.ReportList == null || _viewModel.ReportList.Count == 0 ? true : false;
                 UserDialogs.Instance.HideLoading();
@@ -123,7 +124,7 @@ namespace branoza.Views.Reports
 
             if (_report.SubType == "passwordExpiryInNextTwoWeeks")
             {
-                _viewModel.ReportList = LdapReportQueries.GetUsersModifiedInLastWeekAlt();
+                _viewModel.ReportList = await Task.Run(() => LdapReportQueries.GetUsersModifiedInLastWeekAlt());
 
                 _viewModel.HasNoRecords = _viewModel.ReportList == null || _viewModel.ReportList.Count == 0 ? true : false;
                 UserDialogs.Instance.HideLoading();
@@ -131,7 +132,7 @@ namespace branoza.Views.Reports
 
             if (_report.SubType == "disabledAccounts")
             {
-                _viewModel.ReportList = LdapReportQueries.GetUsersModifiedSinceWeekBySam();
+                _viewModel.ReportList = await Task.Run(() => LdapReportQueries.GetUsersModifiedSinceWeekBySam());
 
                 _viewModel.HasNoRecords = _viewModel.ReportList == null || _viewModel.ReportList.Count == 0 ? true : false;
                 UserDialogs.Instance.HideLoading();
@@ -139,7 +140,7 @@ namespace branoza.Views.Reports
 
             if (_report.SubType == "inactiveUsers")
             {
-                _viewModel.ReportList = LdapReportQueries.GetUsersModifiedSinceWeekByDate();
+                _viewModel.ReportList = await Task.Run(() => LdapReportQueries.GetUsersModifiedSinceWeekByDate());
 
                 _viewModel.HasNoRecords = _viewModel.ReportList == null || _viewModel.ReportList.Count == 0 ? true : false;
                 UserDialogs.Instance.HideLoading();
@@ -147,7 +148,7 @@ namespace branoza.Views.Reports
 
             if (_report.SubType == "usersWhoCantChangePasswords")
             {
-                _viewModel.ReportList = LdapReportQueries.GetUsersModifiedSinceWeekByName();
+                _viewModel.ReportList = await Task.Run(() => LdapReportQueries.GetUsersModifiedSinceWeekByName());
 
                 _viewModel.HasNoRecords = _viewModel.ReportList == null || _viewModel.ReportList.Count == 0 ? true : false;
                 UserDialogs.Instance.HideLoading();
@@ -155,7 +156,7 @@ namespace branoza.Views.Reports
 
             if (_report.SubType == "guessedPasswordCheck")
             {
-                _viewModel.ReportList = LdapReportQueries.GetUsersModifiedSinceWeekFiltered();
+                _viewModel.ReportList = await Task.Run(() => LdapReportQueries.GetUsersModifiedSinceWeekFiltered());
 
                 _viewModel.HasNoRecords = _viewModel.ReportList == null || _viewModel.ReportList.Count == 0 ? true : false;
                 UserDialogs.Instance.HideLoading();
@@ -163,7 +164,7 @@ namespace branoza.Views.Reports
 
             if (_report.SubType == "newGroupsCreated")
             {
-                _viewModel.ReportList = LdapReportQueries.GetUsersModifiedSinceWeekSimple();
+                _viewModel.ReportList = await Task.Run(() => LdapReportQueries.GetUsersModifiedSinceWeekSimple());
 
                 _viewModel.HasNoRecords = _viewModel.ReportList == null || _viewModel.ReportList.Count == 0 ? true : false;
                 UserDialogs.Instance.HideLoading();
@@ -171,84 +172,84 @@ namespace branoza.Views.Reports
 
             if (_report.SubType == "deletedGroups")
             {
-                _viewModel.ReportList = LdapReportQueries.GetUserReportsByNameOnly();
+                _viewModel.ReportList = await Task.Run(() => LdapReportQueries.GetUserReportsByNameOnly());
 
                 _viewModel.HasNoRecords = _viewModel.ReportList == null || _viewModel.ReportList.Count == 0 ? true : false;
                 UserDialogs.Instance.HideLoading();
             }
             if (_report.SubType == "groupsModified")
             {
-                _viewModel.ReportList = LdapReportQueries.GetUserReportsBySamOnly();
+                _viewModel.ReportList = await Task.Run(() => LdapReportQueries.GetUserReportsBySamOnly());
 
                 _viewModel.HasNoRecords = _viewModel.ReportList == null || _viewModel.ReportList.Count == 0 ? true : false;
                 UserDialogs.Instance.HideLoading();
             }
             if (_report.SubType == "groupsWithMoreThanNMembers")
             {
-                _viewModel.ReportList = LdapReportQueries.GetUsersFromSplitDistinguishedName();
+                _viewModel.ReportList = await Task.Run(() => LdapReportQueries.GetUsersFromSplitDistinguishedName());
 
                 _viewModel.HasNoRecords = _viewModel.ReportList == null || _viewModel.ReportList.Count == 0 ? true : false;
                 UserDialogs.Instance.HideLoading();
             }
             if (_report.SubType == "notEmptyGroups")
             {
-                _viewModel.ReportList = LdapReportQueries.GetUsersFromSplitDistinguishedNameCopy();
+                _viewModel.ReportList = await Task.Run(() => LdapReportQueries.GetUsersFromSplitDistinguishedNameCopy());
 
                 _viewModel.HasNoRecords = _viewModel.ReportList == null || _viewModel.ReportList.Count == 0 ? true : false;
                 UserDialogs.Instance.HideLoading();
             }
             if (_report.SubType == "groupExclusions")
             {
-                _viewModel.ReportList = LdapReportQueries.GetUsersFromSplitDistinguishedNameAlt();
+                _viewModel.ReportList = await Task.Run(() => LdapReportQueries.GetUsersFromSplitDistinguishedNameAlt());
 
                 _viewModel.HasNoRecords = _viewModel.ReportList == null || _viewModel.ReportList.Count == 0 ? true : false;
                 UserDialogs.Instance.HideLoading();
             }
             if (_report.SubType == "groupsWithNestedMembers")
             {
-                _viewModel.ReportList = LdapReportQueries.GetUserStatusReport();
+                _viewModel.ReportList = await Task.Run(() => LdapReportQueries.GetUserStatusReport());
 
                 _viewModel.HasNoRecords = _viewModel.ReportList == null || _viewModel.ReportList.Count == 0 ? true : false;
                 UserDialogs.Instance.HideLoading();
             }
             if (_report.SubType == "groupsWithContacts")
             {
-                _viewModel.ReportList = LdapReportQueries.MeasureSearchDuration();
+                _viewModel.ReportList = await Task.Run(() => LdapReportQueries.MeasureSearchDuration());
 
                 _viewModel.HasNoRecords = _viewModel.ReportList == null || _viewModel.ReportList.Count == 0 ? true : false;
                 UserDialogs.Instance.HideLoading();
             }
             if (_report.SubType == "groupsWithComputers")
             {
-                _viewModel.ReportList = LdapReportQueries.GetUsersFromMultipleOuSearches();
+                _viewModel.ReportList = await Task.Run(() => LdapReportQueries.GetUsersFromMultipleOuSearches());
 
                 _viewModel.HasNoRecords = _viewModel.ReportList == null || _viewModel.ReportList.Count == 0 ? true : false;
                 UserDialogs.Instance.HideLoading();
             }
             if (_report.SubType == "groupsWithUsers")
             {
-                _viewModel.ReportList = LdapReportQueries.GetUserReportsByContainer();
+                _viewModel.ReportList = await Task.Run(() => LdapReportQueries.GetUserReportsByContainer());
 
                 _viewModel.HasNoRecords = _viewModel.ReportList == null || _viewModel.ReportList.Count == 0 ? true : false;
                 UserDialogs.Instance.HideLoading();
             }
             if (_report.SubType == "distributionGroups")
             {
-                _viewModel.ReportList = LdapReportQueries.GetUserReportsWithConvertedSam();
+                _viewModel.ReportList = await Task.Run(() => LdapReportQueries.GetUserReportsWithConvertedSam());
 
                 _viewModel.HasNoRecords = _viewModel.ReportList == null || _viewModel.ReportList.Count == 0 ? true : false;
                 UserDialogs.Instance.HideLoading();
             }
             if (_report.SubType == "securityGroups")
             {
-                _viewModel.ReportList = LdapReportQueries.GetUserReportsWithPasswordAgeDays();
+                _viewModel.ReportList = await Task.Run(() => LdapReportQueries.GetUserReportsWithPasswordAgeDays());
 
                 _viewModel.HasNoRecords = _viewModel.ReportList == null || _viewModel.ReportList.Count == 0 ? true : false;
                 UserDialogs.Instance.HideLoading();
             }
             if (_report.SubType == "securityGroupsIsmktNonAutotag")
             {
-                _viewModel.ReportList = LdapReportQueries.GetUserReportsWithPasswordAgeDetails();
+                _viewModel.ReportList = await Task.Run(() => LdapReportQueries.GetUserReportsWithPasswordAgeDetails());
 
                 _viewModel.HasNoRecords = _viewModel.ReportList == null || _viewModel.ReportList.Count == 0 ? true : false;
                 UserDialogs.Instance.HideLoading();
