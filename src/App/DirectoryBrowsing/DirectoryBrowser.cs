@@ -462,10 +462,6 @@ namespace branoza.DirectoryBrowsing
                     var response = new System.Formats.Asn1.AsnReader(control.GetValue(), System.Formats.Asn1.AsnEncodingRules.BER).ReadSequence();
                     response.ReadInteger();
                     cookie = response.ReadOctetString();
-                }
-                isLastPage = control == null || cookie.Length == 0;
-                if (control != null)
-                {
                     DirectoryHelper.BytesToSid(control.GetValue());
                     try
                     {
@@ -475,6 +471,7 @@ namespace branoza.DirectoryBrowsing
                     {
                     }
                 }
+                isLastPage = control == null || cookie.Length == 0;
             } while (!isLastPage);
 
             // Same class-based order as GetBrowseList, applied after all pages are merged.
