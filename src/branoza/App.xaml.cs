@@ -82,7 +82,7 @@ namespace branoza
 				}
 				catch (Exception ex)
 				{
-
+					UserDialogs.Instance.Toast("The default OU was not saved in your profile: " + ex.Message);
 				}
 			}
 			get
