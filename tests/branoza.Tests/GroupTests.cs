@@ -101,10 +101,11 @@ namespace branoza.Tests
             if (open)
             {
                 Assert.Contains("No records found", Phone.Do(app, "\"Add\"", "\"Search\" " + Name));
-                // An add that fails before it reaches the directory says so.
+                // An add or a removal that fails before it reaches the directory says so.
                 ((AddRemoveGroupPage)Phone.Top(app)).OnAdd(new Button(), EventArgs.Empty);
+                ((AddRemoveGroupPage)Phone.Top(app)).OnDelete(new Button(), EventArgs.Empty);
                 Platform.Settle(app);
-                Assert.Single(Platform.Dialogs);
+                Assert.Equal(2, Platform.Dialogs.Count);
             }
             Dc.Remove(Dn);
         }
