@@ -38,12 +38,11 @@ namespace branoza.Views
             // the blank item has no SamAccountName, so the selection handler ignores it.
             TheList.SelectedItem = new UserModel();
             // A search is rerun only when text is present and the user last opened was marked
-            // deleted, so the removed entry drops out.
+            // deleted, so the removed entry drops out. The search shows and hides the loading
+            // indicator itself while it runs.
             if (!string.IsNullOrEmpty(SearchBox.Text) && devicePerson != null && devicePerson.IsDeleted)
             {
-                UserDialogs.Instance.ShowLoading();
                 ViewModel.SearchUsers(SearchBox.Text);
-                UserDialogs.Instance.HideLoading();
             }
         }
 
