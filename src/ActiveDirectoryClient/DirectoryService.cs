@@ -109,8 +109,7 @@ namespace ActiveDirectoryClient
                 userModel.DistinguishedName = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText26());
                 // The account-control attribute is rendered as a binary string, so that individual
                 // flag bits can be tested by position in the next lines.
-                var accountControl = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText34());
-                var UserAccountControl = string.IsNullOrEmpty(accountControl) ? string.Empty : DirectoryHelper.ToBinaryString(int.Parse(accountControl));
+                var UserAccountControl = DirectoryHelper.ToBinaryString(DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText34()));
                 bool lockedAccount = DirectoryHelper.IsMatchValue(DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText60()));
                 bool enabledAccount = DirectoryHelper.HasFlagAtOffset2(UserAccountControl);
                 // An account that is not locked gets an image built from a null file, so only
@@ -203,8 +202,7 @@ namespace ActiveDirectoryClient
                 userModel.Title = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText08());
                 userModel.SamAccountName = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText15());
                 userModel.DistinguishedName = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText26());
-                var accountControl = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText34());
-                var UserAccountControl = string.IsNullOrEmpty(accountControl) ? string.Empty : DirectoryHelper.ToBinaryString(int.Parse(accountControl));
+                var UserAccountControl = DirectoryHelper.ToBinaryString(DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText34()));
                 bool lockedAccount = DirectoryHelper.IsMatchValue(DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText60()));
                 bool enabledAccount = DirectoryHelper.HasFlagAtOffset2(UserAccountControl);
                 // As in the paged search, only locked accounts get a lock icon, and enabled and
@@ -343,7 +341,7 @@ namespace ActiveDirectoryClient
                 // UserAccountControl is still the raw numeric string at this point, and it is
                 // turned into the binary flag string that is tested further down; a missing value
                 // gives an empty string.
-                details.UserAccountControlBinary = string.IsNullOrEmpty(details.UserAccountControl) ? string.Empty : DirectoryHelper.ToBinaryString(int.Parse(details.UserAccountControl));
+                details.UserAccountControlBinary = DirectoryHelper.ToBinaryString(details.UserAccountControl);
                 details.SID = DirectoryHelper.BytesToSid(tempSID);
                 details.UserLock = GetAttributeStringOrNull(attributeSet, AppConfig.GetText60());
                 details.UserMustChangePasswordNextLogon = GetAttributeStringOrNull(attributeSet, AppConfig.GetText61());

@@ -524,8 +524,7 @@ namespace branoza.DirectoryBrowsing
                 user.SamAccountName = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText15());
                 user.DistinguishedName = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText26());
                 // As in the browse methods, a missing userAccountControl gives an empty bit string.
-                string userAccountControl = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText34());
-                string uacBits = string.IsNullOrEmpty(userAccountControl) ? string.Empty : DirectoryHelper.ToBinaryString(int.Parse(userAccountControl));
+                string uacBits = DirectoryHelper.ToBinaryString(DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText34()));
                 bool isLocked = DirectoryHelper.IsMatchValue(DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText60()));
                 bool isEnabled = DirectoryHelper.HasFlagAtOffset2(uacBits);
                 user.AccountIsLockedUnlocked = ImageSource.FromFile(isLocked ? AppConfig.GetText44() : null);
@@ -624,8 +623,7 @@ namespace branoza.DirectoryBrowsing
                 computer.DistinguishedName = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText26());
                 computer.SamAccountName = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText15());
                 // A missing userAccountControl gives an empty bit string, as in the browse methods.
-                string userAccountControl = DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText34());
-                bool isEnabled = DirectoryHelper.HasFlagAtOffset2(string.IsNullOrEmpty(userAccountControl) ? string.Empty : DirectoryHelper.ToBinaryString(int.Parse(userAccountControl)));
+                bool isEnabled = DirectoryHelper.HasFlagAtOffset2(DirectoryHelper.ToBinaryString(DirectoryHelper.GetAttributeString(attributeSet, AppConfig.GetText34())));
                 computer.AccountIsEnabledDisabled = ImageSource.FromFile(isEnabled ? AppConfig.GetText45() : AppConfig.GetText46());
                 break;
             }

@@ -330,6 +330,12 @@ namespace Branoza.Services
             return _value;
         }
 
+        /// <summary>The bits of a numeric attribute value; a missing value gives an empty string.</summary>
+        public static string ToBinaryString(string value)
+        {
+            return string.IsNullOrEmpty(value) ? string.Empty : ToBinaryString(int.Parse(value));
+        }
+
         public static string ToBinaryString(int value)
         {
             string _value = string.Empty;
